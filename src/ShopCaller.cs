@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class ShopCaller : MonoBehaviour {
+
+	public void LoadShopScene(){
+
+	SceneManager.LoadScene("EncycloShop");
+
+	}
+
+}
