@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ChangeBackgroundImage : MonoBehaviour, ICutSceneState
+public class ChangeBackgroundImage : ICutSceneState
 {
     private Sprite sprite;
     private Image backgroundImage;

@@ -16,7 +16,7 @@ public class FinalCutSceneControllerNew : MonoBehaviour
 
     public void Next()
     {
-        SceneManager.LoadScene("MainMenu");
+        SceneManager.LoadScene("GlobalMapChoose");
     }
 
     /// <summary>

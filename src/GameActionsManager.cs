@@ -44,7 +44,7 @@ public static class GameActionsManager
         }        
     }
 
-    public static void ScheduleAction(int delay, GameActions action, bool afterLatest)
+    public static void ScheduleAction(int delay, GameActions action, bool afterLatest = false)
     {
         int keyTime;
         if (afterLatest)

@@ -11,9 +11,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.Purchasing.Security;
 using TMPro;
-using Tasks = AssistantScripts.Tasks;
-using Destinations = AssistantScripts.Destinations;
-using Characters = AssistantScripts.Characters;
 using Responses = AssistantScripts.Responses;
 using Stores = Store.Stores;
 using Products = Store.Products;
@@ -501,7 +498,7 @@ public class GameLoop : MonoBehaviour
         // keeps taps from being read as drags.
         Time.timeScale = 0f;
         EventSystem.current.pixelDragThreshold = 50;
-        SceneManager.LoadScene("Encycloshop", LoadSceneMode.Additive);
+        SceneManager.LoadScene("EncycloShop", LoadSceneMode.Additive);
     }
 
 

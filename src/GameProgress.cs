@@ -123,7 +123,7 @@ public class GameProgress
 		}
 	}
 
-    public bool Load(bool updateUI)
+    public bool Load(bool updateUI = false)
     {
         if (File.Exists(SaveFilePath))
         {
@@ -256,7 +256,7 @@ public class GameProgress
         return false;
     }
 
-    public bool Save(bool groundZero)
+    public bool Save(bool groundZero = false)
     {
         try
         {
@@ -514,7 +514,7 @@ public class GameProgress
 			this.level[7].BuildingThumbnailID = 8;
 		}
 
-		public void SetLevelData(GameLevels gameLevel, int completion, bool overrideCompletion, int placement)
+		public void SetLevelData(GameLevels gameLevel, int completion, bool overrideCompletion = false, int placement = -2)
 		{
 			int num = (int)gameLevel;
 			for (int i = 0; i < this.levelCount; i++)

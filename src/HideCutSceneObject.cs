@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A cut-scene step that deactivates an object and returns the hold time.
 /// </summary>
-public class HideCutSceneObject : MonoBehaviour, ICutSceneState
+public class HideCutSceneObject : ICutSceneState
 {
     private GameObject sceneObject;
     private float showTime;

@@ -15,7 +15,7 @@ public class InfoDialogController : MonoBehaviour {
     /// Each call rebinds the button, so only the latest callback runs. Pause happens before the
     /// dialog is shown, and the matching resume runs only when doPause was true.
     /// </summary>
-    public void Show(string actorNameTMP, string messageTMP, string okTextTMP, bool doPause, UnityAction onYes) {
+    public void Show(string actorNameTMP, string messageTMP, string okTextTMP, bool doPause = true, UnityAction onYes = null) {
         if (doPause) {
             GameLoop.Instance.Pause();
         }

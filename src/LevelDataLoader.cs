@@ -88,6 +88,8 @@ public class LevelDataLoader : MonoBehaviour {
         // and the file is read a second time to check this.
         if (!GameProgress.Instance.Load(true)) {
             GameProgress.Instance.Save(true);
+            // Reads the fresh save back so the level buttons show it (level 1 open).
+            GameProgress.Instance.Load(true);
         }
         else if (GameProgress.Instance.Load(true)) {
             Cookies.text = GameProgress.Instance.Data.Cookies.ToString();

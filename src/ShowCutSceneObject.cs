@@ -4,7 +4,7 @@ using TMPro;
 /// <summary>
 /// A cut-scene step that shows an object with a caption and returns how long to hold it.
 /// </summary>
-public class ShowCutSceneObject : MonoBehaviour, ICutSceneState
+public class ShowCutSceneObject : ICutSceneState
 {
     private GameObject prefab;
     private string text;
@@ -39,7 +39,7 @@ public class ShowCutSceneObject : MonoBehaviour, ICutSceneState
         }
         else
         {
-            print("TextMeshPro not found");
+            Debug.Log("TextMeshPro not found");
         }
 
         return showTime;

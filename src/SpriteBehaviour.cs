@@ -260,7 +260,7 @@ public class SpriteBehaviour : MonoBehaviour
             }
             else
             {
-                if (SpriteHandler.Master.Cargo == ResourceType.Nothing)
+                if (SpriteHandler.Master.Cargo == CargoTypes.None)
                 {
                     SpriteHandler.NavMeshAgent.speed = SpriteHandler.Master.Speed * SpriteHandler.Master.Performance;
                 }
@@ -383,7 +383,7 @@ public class SpriteBehaviour : MonoBehaviour
     /// Action animations and fury animations always fire and freeze the unit; others fire only when
     /// no action runs and the animation differs from the current one.
     /// </summary>
-    public void SetTriggerIfRequired(AnimationParameters animationParameters, bool isActionAnimation)
+    public void SetTriggerIfRequired(AnimationParameters animationParameters, bool isActionAnimation = true)
     {
 
         if (isActionAnimation || (SpriteHandler.Master.Fury == SpriteHandler.Master.MaxFury && !SpriteHandler.Master.Distracted))

@@ -30,7 +30,7 @@ public static class UnitStatusManager
 			{
 				employee.StatusImage = StatusImages.Sleep;
 			}
-			else if (employee.Cargo != CargoTypes.Nothing)
+			else if (employee.Cargo != CargoTypes.None)
 			{
 				employee.StatusImage = StatusImages.CarryCargo;
 			}

@@ -1,0 +1,36 @@
+// Runs the player in-process on a fresh data folder, as `dotnet run --project player` would.
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Session
+{
+    public readonly string DataDir;
+
+    public Session(string scene, string dataDir = null)
+    {
+        DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        PlayerCommands.Boot(scene);
+    }
+
+    /// Runs the commands and returns what the player printed.
+    public string Run(params string[] commands)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            foreach (string command in commands)
+                PlayerCommands.Execute(command, output);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+}
