@@ -36,6 +36,9 @@ public static class PlayerCommands
             case "click":
                 Click(rest, output);
                 break;
+            case "type":
+                Type(words, output);
+                break;
             case "drag":
                 Drag(words, output);
                 break;
@@ -91,9 +94,31 @@ public static class PlayerCommands
             return;
         }
         if (button.gameObject.activeInHierarchy && button.enabled && button.interactable)
-            button.onClick.Invoke();
+        {
+            // As the event system does, an exception in a listener is logged and the game goes on.
+            try
+            {
+                button.onClick.Invoke();
+            }
+            catch (Exception e)
+            {
+                EngineHost.Exceptions.Add(e);
+                output.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message);
+            }
+        }
         else
             output.WriteLine("button " + path + " is not clickable");
+        EngineHost.Frame();
+    }
+
+    static void Type(string[] words, TextWriter output)
+    {
+        GameObject target = words.Length > 2 ? Find(words[1]) : null;
+        InputField field = target != null ? target.GetComponent<InputField>() : null;
+        if (field == null)
+            output.WriteLine("no input field " + (words.Length > 1 ? words[1] : ""));
+        else
+            field.text = string.Join(" ", words, 2, words.Length - 2);
         EngineHost.Frame();
     }
 

@@ -155,7 +155,7 @@ public class GameDataSerialization
         {
             for(int i = 0; i < unitsDataArray.Length; i++)
             {
-                GameLoop.Instance.UpgradeSystem.AddUnit(unitsDataArray[i].UnitType, Destinations.Entrance.position);
+                GameLoop.Instance.UpgradeSystem.AddUnit(System.Type.GetType(unitsDataArray[i].UnitType), Destinations.Entrance.position);
             }
         }
 
@@ -231,7 +231,8 @@ public class GameDataSerialization
         [System.Serializable]
         private class UnitData
         {
-            public System.Type UnitType;
+            // The type's name: a System.Type does not serialize on this runtime.
+            public string UnitType;
             int id;
             string name;
             string localizedPosition;
@@ -279,7 +280,7 @@ public class GameDataSerialization
                 stars = employee.Stars;
                 performance = employee.Performance;
                 task = employee.Task;
-                UnitType = employee.GetType();
+                UnitType = employee.GetType().FullName;
 
                 spriteRendererEnabled = employee.SpriteHandler.SpriteRenderer.enabled;
                 navMeshAgentEnabled = employee.SpriteHandler.NavMeshAgent.enabled;

@@ -4,7 +4,6 @@
 using System;
 using TMPro;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -41,7 +40,7 @@ public static class LevelScene
 
         GameObject canvas = Ui("Main_Canvas", null, "Main_Canvas");
         canvas.AddComponent<Canvas>();
-        Dialogs(canvas, gameLoop);
+        Dialogs(canvas);
         HeaderControllerEx header = Wire(Ui("Header", canvas).AddComponent<HeaderControllerEx>(), 6);
         header.HeaderBtn.onClick.AddListener(header.SwitchHeaderMode);
         Actions(canvas);
@@ -61,7 +60,7 @@ public static class LevelScene
         Victory(canvas, gameLoop);
 
         Sites(gameBalance);
-        Wire(Obj("PX3", null, "PX3").AddComponent<PXController>());
+        Wire(Obj("PX3", null, "PX3").AddComponent<PXController>()).Effect.SetActive(false);
         GameObject destinations = Obj("Destinations");
         destinations.AddComponent<Destinations>();
         Obj("Entrance", destinations, new Vector3(0f, 0f, -27f));
@@ -89,7 +88,7 @@ public static class LevelScene
         audio.MusicSource.clip = audio.MainMusic;
     }
 
-    static void Dialogs(GameObject canvas, GameLoop gameLoop)
+    static void Dialogs(GameObject canvas)
     {
         ConsolePanel console = Wire(Ui("ConsolePanel", canvas).AddComponent<ConsolePanel>());
         Button("Close", console.gameObject, () => console.gameObject.SetActive(false));
@@ -98,7 +97,7 @@ public static class LevelScene
         Wire(Ui("InfoDialog", canvas).AddComponent<InfoDialogController>()).gameObject.SetActive(false);
         Wire(Ui("YesNoDialog", canvas).AddComponent<YesNoDialogController>()).gameObject.SetActive(false);
 
-        PauseDialogController pause = Wire(Ui("PauseDialog", canvas).AddComponent<PauseDialogController>());
+        PauseDialogController pause = Ui("PauseDialog", canvas).AddComponent<PauseDialogController>();
         Button("Resume", pause.gameObject, pause.Resume);
         Button("Restart", pause.gameObject, pause.Restart);
         Button("Quit", pause.gameObject, pause.Quit);
@@ -185,9 +184,15 @@ public static class LevelScene
         smuggler.FirstShowDuration = 30;
         smuggler.SecondAppearanceTime = 600;
         smuggler.SecondShowDuration = 30;
-        Bonus(out smuggler.item1, out smuggler.amount1, out smuggler.price1, KontrabandaManager.BonusItem.Food, 5, 20);
-        Bonus(out smuggler.item2, out smuggler.amount2, out smuggler.price2, KontrabandaManager.BonusItem.IceCubes, 5, 30);
-        Bonus(out smuggler.item3, out smuggler.amount3, out smuggler.price3, KontrabandaManager.BonusItem.Time, 60, 40);
+        smuggler.item1 = KontrabandaManager.BonusItem.Food;
+        smuggler.amount1 = 5;
+        smuggler.price1 = 20;
+        smuggler.item2 = KontrabandaManager.BonusItem.IceCubes;
+        smuggler.amount2 = 5;
+        smuggler.price2 = 30;
+        smuggler.item3 = KontrabandaManager.BonusItem.Time;
+        smuggler.amount3 = 60;
+        smuggler.price3 = 40;
         smuggler.bonusText1 = "+500 food";
         smuggler.bonusText2 = "+500 ice cubes";
         smuggler.bonusText3 = "+60 s";
@@ -212,14 +217,6 @@ public static class LevelScene
         smuggler.BonusButton.SetActive(false);
         smuggler.BonusMenu.SetActive(false);
         smuggler.BonusMenuBackground.SetActive(false);
-    }
-
-    static void Bonus(out KontrabandaManager.BonusItem item, out int amount, out int price,
-        KontrabandaManager.BonusItem whatItem, int howMany, int cost)
-    {
-        item = whatItem;
-        amount = howMany;
-        price = cost;
     }
 
     static Button Slot(GameObject menu, int index, Action buy, out Image image, out Text desc, out Text price)

@@ -23,11 +23,11 @@ public static partial class Levels
         controller.Animator = teacher.AddComponent<Animator>();
         controller.Arrow = Obj("TeacherArrow", teacher, teacher.transform.position + Vector3.forward * 3f);
 
-        GameObject quest = Ui("Quest", Canvas());
+        GameObject quest = Ui("Quest", MainCanvas());
         QuestUIFCController questUI = quest.AddComponent<QuestUIFCController>();
         questUI.Teacher = controller;
-        questUI.QuestImage1 = QuestImage(quest, "1", out questUI.QuestText1);
-        questUI.QuestImage2 = QuestImage(quest, "2", out questUI.QuestText2);
+        questUI.QuestImage1 = QuestIcon(quest, "1", out questUI.QuestText1);
+        questUI.QuestImage2 = QuestIcon(quest, "2", out questUI.QuestText2);
     }
 
     /// <summary>
@@ -49,8 +49,8 @@ public static partial class Levels
 
         LevelSystem4 level = Obj("LevelSystem").AddComponent<LevelSystem4>();
         level.chiefController = chief;
-        level.Arrow = Canvas().transform.Find("Arrow").gameObject;
-        level.QuestImage = QuestImage(Canvas(), "", out level.QuestText);
+        level.Arrow = MainCanvas().transform.Find("Arrow").gameObject;
+        level.QuestImage = QuestIcon(MainCanvas(), "", out level.QuestText);
         level.QuestImage.gameObject.SetActive(false);
 
         GameObject walrus = Obj("Walrus");
@@ -59,9 +59,9 @@ public static partial class Levels
         area.radius = 4f;
         walrus.AddComponent<WalrusController>().Timer = Ui<Text>("Timer", walrus);
         level.Walrus = EngineHost.Prefab(walrus);
-        // On the second work spot, so the aura covers the first three.
-        level.WalrusPoint1 = Obj("WalrusPoint1", null, GameObject.Find("IC_P_01").transform.position).transform;
-        level.WalrusPoint2 = Obj("WalrusPoint2", null, GameObject.Find("IW_P_01").transform.position).transform;
+        // In the middle of the ice dealers' cabin, then of the ice workshop.
+        level.WalrusPoint1 = Obj("WalrusPoint1", null, GameObject.Find("IC_P_02").transform.position).transform;
+        level.WalrusPoint2 = Obj("WalrusPoint2", null, GameObject.Find("IW_P_02").transform.position).transform;
     }
 
     /// <summary>
@@ -77,8 +77,9 @@ public static partial class Levels
         });
         LevelSystem7 level = Obj("LevelSystem").AddComponent<LevelSystem7>();
         level.PhaseLifeSpan = 45;
-        level.Arrow = Canvas().transform.Find("Arrow").gameObject;
-        level.StorageBuilding = Obj("StorageBuilding", null, new Vector3(0f, 0f, -21f));
+        level.Arrow = MainCanvas().transform.Find("Arrow").gameObject;
+        // Behind the storage's work spots.
+        level.StorageBuilding = Obj("StorageBuilding", null, GameObject.Find("ST_P_02").transform.position + Vector3.back * 8f);
         level.Storage0 = Asset<Sprite>("Storage0");
         level.Storage1 = Asset<Sprite>("Storage1");
         level.Storage2 = Asset<Sprite>("Storage2");
@@ -89,8 +90,8 @@ public static partial class Levels
         level.SnowParticleSystemL.gameObject.SetActive(false);
         level.SnowParticleSystemR.gameObject.SetActive(false);
 
-        GameObject swipe = Ui("SwipeControl", Canvas());
-        Place(swipe, new Vector3(960f, 120f, 0f), new Vector2(900f, 200f));
+        GameObject swipe = Ui("SwipeControl", MainCanvas());
+        PlaceOnScreen(swipe, new Vector3(960f, 120f, 0f), new Vector2(900f, 200f));
         SwipeController controller = swipe.AddComponent<SwipeController>();
         swipe.AddComponent<Image>();
         swipe.AddComponent<Animator>();
@@ -103,7 +104,7 @@ public static partial class Levels
         {
             images[i] = Ui("ImageObj" + (i + 1), swipe);
             images[i].AddComponent<Image>();
-            Place(images[i], new Vector3(660f + 200f * i, 120f, 0f), new Vector2(150f, 150f));
+            PlaceOnScreen(images[i], new Vector3(660f + 200f * i, 120f, 0f), new Vector2(150f, 150f));
             arrows[i] = Ui<Text>("TextArrow" + (i + 1), images[i]);
             arrows[i].text = "▶";
         }
@@ -127,8 +128,7 @@ public static partial class Levels
             b.Cash = 300;
         });
         LevelSystem6 level = Obj("LevelSystem").AddComponent<LevelSystem6>();
-        level.GearsText = Ui<Text>("GearsText", Canvas());
-        level.QuestImage = QuestImage(Canvas(), "", out level.QuestText);
+        level.QuestImage = QuestIcon(MainCanvas(), "", out level.QuestText);
 
         GameObject box = Obj("RandomBox", null, new Vector3(0f, 10f, 20f), "RandomBox");
         RandomBoxController controller = box.AddComponent<RandomBoxController>();
@@ -156,7 +156,6 @@ public static partial class Levels
         exchange.AddComponent<SphereCollider>().radius = 2.5f;
         ExchangeController controller = exchange.AddComponent<ExchangeController>();
         controller.RequiredCash = controller.RequiredFood = controller.RequiredIce = 300;
-        controller.Interactable = true;
 
         GameObject particles = Obj("RoyalParticles");
         particles.AddComponent<ParticleSystem>();
@@ -170,13 +169,13 @@ public static partial class Levels
         level.RoyalParticles = EngineHost.Prefab(particles);
     }
 
-    static GameObject Canvas()
+    static GameObject MainCanvas()
     {
         return GameObject.FindGameObjectWithTag("Main_Canvas");
     }
 
     /// <summary>A quest icon on the canvas with its "have/need" text as a child.</summary>
-    static Image QuestImage(GameObject parent, string suffix, out Text text)
+    static Image QuestIcon(GameObject parent, string suffix, out Text text)
     {
         Image image = Ui<Image>("QuestImage" + suffix, parent);
         text = Ui<Text>("QuestText" + suffix, image.gameObject);
@@ -184,7 +183,7 @@ public static partial class Levels
     }
 
     /// <summary>Puts a UI object at a screen point with a size, so the pointer can find it.</summary>
-    static void Place(GameObject ui, Vector3 screenPosition, Vector2 size)
+    static void PlaceOnScreen(GameObject ui, Vector3 screenPosition, Vector2 size)
     {
         ui.transform.position = screenPosition;
         ((RectTransform)ui.transform).sizeDelta = size;

@@ -18,7 +18,6 @@ public static partial class Levels
         {
             b.Buiders = b.Cooks = b.IceHandlers = b.IceDealers = b.Fishers = b.MeteoriteCatchers = b.Vendors = 1;
             b.MaxGameCycles = 600;
-            b.CastleCapacity = 5000;
             b.CanCarry = 100;
             b.Ice = b.IceCubes = b.Fish = b.Food = b.Cash = 200;
             b.Meteorites = 0;
@@ -74,16 +73,20 @@ public static partial class Levels
         sl.AcceptBtn2.onClick.AddListener(() => sl.PassQuest(2));
         sl.AcceptBtn3.onClick.AddListener(() => sl.PassQuest(3));
 
-        Obj("SuperLevelEventsGenerator").AddComponent<SuperLevelEventsGenerator>().interactiveEventsList = SlEvents();
+        SuperLevelEventsGenerator events = Obj("SuperLevelEventsGenerator").AddComponent<SuperLevelEventsGenerator>();
+        events.interactiveEventsList = SlEvents();
+        events.repeatLastEvent = true;
+        events.timeBetweenRepeats = 60f;
     }
 
     /// <summary>
-    /// Each event once, one at a time, then a draw every minute from weights that grow while an
-    /// event is not drawn (a repeat gets half its weight).
+    /// Each event once, one at a time (a lone weight of 100 still leaves the draw 1 in 100 for no
+    /// event), then a draw every minute from weights that grow while an event is not drawn; the
+    /// last event drawn gets half its weight.
     /// </summary>
     static GameEventUnit[] SlEvents()
     {
-        GameEventUnit[] list =
+        return new[]
         {
             new GameEventUnit { eventTime = 40, Boxes = 100 },
             new GameEventUnit { eventTime = 90, Cook = 100 },
@@ -98,7 +101,6 @@ public static partial class Levels
                 Walrus = 10, includeUnusedWeights = true, scaleLastEvent = 0.5f
             }
         };
-        return list;
     }
 
     /// <summary>The game-over menu: the points counting up and the leaderboard, restart and quit buttons.</summary>
@@ -114,7 +116,6 @@ public static partial class Levels
         Button("Restart", menu, results.Restart);
         Button("Quit", menu, results.Quit);
         Wire(results);
-        Wire(menu.AddComponent<SLTranslateLevelComplete>());
         menu.SetActive(false);
         return menu;
     }

@@ -23,8 +23,8 @@ public static class MenuScenes
         for (int i = 0; i < 16; i++)
         {
             GameObject frame = Ui("SceneObject" + i, canvas);
-            // Frames 1, 5, 8 and 15 are pictures; the others carry a caption.
-            if (i != 1 && i != 5 && i != 8 && i != 15)
+            // Frames 1, 5, 8, 10 and 15 are pictures; the others carry a caption.
+            if (i != 1 && i != 5 && i != 8 && i != 10 && i != 15)
                 Ui<TextMeshProUGUI>("Text", frame);
             // Frame 10 is only ever hidden, so it is on screen from the start.
             frame.SetActive(i == 10);
@@ -201,6 +201,7 @@ public static class MenuScenes
         choice.Slot2 = Slot("Katie", canvas, 0, () => choice.SelectCharacter(2));
         choice.Slot3 = Slot("Eugene", canvas, 400, () => choice.SelectCharacter(3));
         choice.PlayerName = Ui<InputField>("PlayerName", canvas);
+        choice.PlayerName.text = "Player";
         Wire(choice);
         // The name is taken when Play is pressed, then the new save is made.
         Button("Play", canvas, () =>

@@ -13,6 +13,11 @@ public sealed class Session
     {
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        // The game's save singletons live for the whole process and fix their paths once.
+        GameProgress.Instance.SaveFilePath = Path.Combine(DataDir, UnityEngine.Application.productName + ".bin");
+        GameProgress.Instance.Data = null;
+        GameDataSerialization.Instance.SaveFilePath = GameProgress.Instance.SaveFilePath;
+        GameDataSerialization.Instance.LogFilePath = Path.ChangeExtension(GameProgress.Instance.SaveFilePath, ".log");
         PlayerCommands.Boot(scene);
     }
 

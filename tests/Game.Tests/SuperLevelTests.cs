@@ -1,0 +1,70 @@
+// The super level (scene 14): a delivered quest, the end with its score on the leaderboard, an
+// event with its outcome, and an accept button pressed too early.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SuperLevelTests
+{
+    [Fact]
+    public void DeliveredQuestScoresAndTheScoreReachesTheLeaderboard()
+    {
+        Session session = new Session("14");
+        // The tutorial question comes at 2 s; the 300 meteorites of the first quest 2 s later.
+        session.Run("wait 2.5", "click YesNoDialog/NoBtn", "wait 3");
+        SuperLevelController sl = SuperLevelController.Instance;
+        GameBalance balance = GameLoop.Instance.Balance;
+        int meteorites = GameLoop.Instance.Storage.Meteorites;
+        int maxCycles = balance.MaxGameCycles;
+        Assert.True(meteorites >= 300);
+
+        string output = session.Run("click AcceptBtn1", "show");
+
+        Assert.Equal(3, sl.BonusPoints);
+        Assert.Equal(meteorites - 300, GameLoop.Instance.Storage.Meteorites);
+        Assert.True(balance.MaxGameCycles > maxCycles);
+        Assert.Contains("SuperLevel/PointsText = 3", output);
+
+        // Run the clock out: the results screen counts up to the points.
+        balance.MaxGameCycles = GameLoop.Instance.GameCycles + 2;
+        output = session.Run("wait 4", "show");
+        Assert.Contains("GameOverMenu/Counter = 3", output);
+
+        output = session.Run("click GameOverMenu/SendScoresToLeaderboard", "click GameOverMenu/ShowLeaderboards");
+        Assert.Contains("Leaderboard LEADERBOARD_ID_PLACEHOLDER: 3", output);
+
+        session.Run("click GameOverMenu/Restart");
+        Assert.Equal(14, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(0, SuperLevelController.Instance.BonusPoints);
+    }
+
+    [Fact]
+    public void SnowedInStorageIsClearedByATap()
+    {
+        Session session = new Session("14");
+        session.Run("wait 2.5", "click YesNoDialog/NoBtn", "wait 1");
+        SuperLevelController sl = SuperLevelController.Instance;
+
+        // The events generator's call at the event's time.
+        sl.InitiateInteractiveEvent(InteractiveEvents.Snow);
+        session.Run("click InfoDialog/OkBtn", "wait 11");
+        Assert.False(GameLoop.Instance.Storage.CanBeAccessed);
+        Assert.Same(sl.Storage3, sl.StorageBuilding.sprite);
+
+        session.Run("tap StorageBuilding", "wait 2");
+        Assert.True(GameLoop.Instance.Storage.CanBeAccessed);
+        Assert.Same(sl.Storage0, sl.StorageBuilding.sprite);
+    }
+
+    [Fact]
+    public void AcceptPressedBeforeTheStockIsEnoughDoesNothing()
+    {
+        Session session = new Session("14");
+        // The first quest asks 300 meteorites; the store has none before the tutorial question.
+        string output = session.Run("wait 1.2", "click AcceptBtn1");
+
+        Assert.Contains("not clickable", output);
+        Assert.Equal(0, SuperLevelController.Instance.BonusPoints);
+        Assert.Equal(0, GameLoop.Instance.Storage.Meteorites);
+    }
+}
