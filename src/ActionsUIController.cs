@@ -23,11 +23,13 @@ public class ActionsUIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the panel of the current mode for GameLoop.SelectedEmployee.
+    /// Shows the panel of the current mode for GameLoop.SelectedEmployee; the switch is usable while
+    /// a unit is selected.
     /// </summary>
     public void ManagedUpdate()
     {
         bool selected = GameLoop.Instance.SelectedEmployee != null;
+        SwitchMode.interactable = selected;
 
         if (selected && TrainingMode)
             TrainingController.ShowTrainingUI();
