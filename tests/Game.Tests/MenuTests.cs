@@ -15,16 +15,6 @@ public class MenuTests : IDisposable
     static GameProgress Progress => GameProgress.Instance;
     static int ActiveScene => SceneManager.GetActiveScene().buildIndex;
 
-    // GameProgress lives for the whole process and fixes its save path when first made, so each
-    // session points it at its own data folder.
-    static Session Open(string scene, string dataDir = null)
-    {
-        dataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
-        Progress.SaveFilePath = Path.Combine(dataDir, Application.productName + ".bin");
-        Progress.Data = null;
-        return new Session(scene, dataDir);
-    }
-
     // Changes the loaded progress and saves it (from a menu scene: LastFinishedLevel is kept).
     static void Save(Action<GameProgress.MainData> change)
     {
@@ -39,7 +29,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void MapShowsLevelsFromTheSaveAndALockedSlotDoesNothing()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         string shown = session.Run("show");
         Assert.True(File.Exists(Progress.SaveFilePath));
         Assert.Contains("Level1 [button]", shown);
@@ -59,7 +49,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void AnOpenSlotStartsItsLevel()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         session.Run("click Level1", "wait 1");
         Assert.Equal((int)GameLevels.EducationalLevel1, ActiveScene);
         Assert.False(Progress.Data.NewGame);
@@ -68,7 +58,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void ResultsShowThePlaqueThenRetryOrGoBackToTheMap()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         string[] plaques = { "Fail", "Bronze", "Silver", "Gold" };
         for (int stars = 0; stars < 4; stars++)
         {
@@ -90,10 +80,11 @@ public class MenuTests : IDisposable
     [Fact]
     public void SettingsAreKeptAcrossARestartOfThePlayer()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         session.Run("click SettingsButton", "click MusicButton", "click SFXButton", "click German");
-        session = Open("1", session.DataDir);
-        session.Run("click SettingsButton");
+        session = new Session("1", session.DataDir);
+        // German has no texts of its own: they fall back to English.
+        Assert.Contains("MusicButton/Text = Music", session.Run("click SettingsButton", "show"));
         Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1));
         Assert.Equal(0f, PlayerPrefs.GetFloat("SFXVolume", 1));
         Assert.Equal("German", PlayerPrefs.GetString("language"));
@@ -104,7 +95,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void RestartingTheGameDeletesTheSaveAndStartsWithTheIntro()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         session.Run("click SettingsButton", "click RestartButton", "click RestartYes", "wait 1");
         Assert.False(File.Exists(Progress.SaveFilePath));
         Assert.Equal(0, ActiveScene);
@@ -113,7 +104,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void SuperLevelWarningShowsTheArrowOnOk()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         Assert.Contains("SuperLevelMessage/message = ", session.Run("click SuperLevelInfo", "show"));
         session.Run("click OkBtn");
         Assert.False(Shown("SuperLevelMessage"));
@@ -123,7 +114,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void RewardedAdDialogGivesNoCookiesWithoutAnAd()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         Assert.Contains("ShowAdsYes [button]", session.Run("click WatchAdButton", "show"));
         session.Run("click ShowAdsYes", "wait 1");
         Assert.Equal(0, Progress.Data.Cookies);
@@ -134,7 +125,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void ShopSellsPremiumActionsForCookiesAndTooFewBuysNothing()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         Save(data => data.Cookies = 100);
         session.Run("click ShopButton", "click BuyKick", "click BuyAll5", "wait 1");
         Assert.Equal(11, ActiveScene);
@@ -148,7 +139,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void RealMoneyButtonsAreAnsweredUnpaid()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         string output = session.Run("click ShopButton", "click BuyCookies500", "click BuyNoAds", "wait 1");
         Assert.Contains("OnPurchaseFailed", output);
         Assert.Equal(0, Progress.Data.Cookies);
@@ -159,7 +150,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void ApprovedPurchaseAddsTheCookiesAndSavesThem()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         session.Run("click ShopButton");
         UnityPurchasing.ApprovePurchases = true;
         try
@@ -178,7 +169,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void LeavingTheShopReturnsToTheMapOrToThePausedLevel()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         session.Run("click ShopButton", "click Exit");
         Assert.Equal(1, ActiveScene);
 
@@ -196,7 +187,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void IntroSavesANewGameAndOpensTheMap()
     {
-        Session session = Open("0");
+        Session session = new Session("0");
         Assert.Contains("SceneObject0/Text = ", session.Run("wait 1", "show"));
         session.Run("click End");
         Assert.Equal(1, ActiveScene);
@@ -208,10 +199,8 @@ public class MenuTests : IDisposable
     [Fact]
     public void CharacterChoiceStoresTheCharacterAndTheName()
     {
-        Session session = Open("6");
-        session.Run("click Eugene");
-        PlayerCommands.Find("PlayerName").GetComponent<InputField>().text = "Pingu";
-        session.Run("click Play");
+        Session session = new Session("6");
+        session.Run("click Eugene", "type PlayerName Pingu", "click Play");
         Assert.Equal(1, ActiveScene);
         Assert.Equal("Pingu", Progress.Data.PlayerName);
         Assert.Equal(Characters.Eugene, Progress.Data.PlayerCharacter);
@@ -221,7 +210,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void ContinueSlotPlaysTheFinalCutSceneThenTheMap()
     {
-        Session session = Open("1");
+        Session session = new Session("1");
         Save(data => data.SetLevelData(GameLevels.Level8, 1, false, -2));
         Assert.Contains("Continue/Text = ...", session.Run("scene 1", "show"));
         session.Run("click Continue", "wait 1");
