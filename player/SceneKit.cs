@@ -1,7 +1,6 @@
 // Helpers for the scene code: what a Unity scene file would hold, built in code.
 using System;
 using System.Reflection;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -101,8 +100,6 @@ public static class SceneKit
                 go.AddComponent<Image>();
             return go.GetComponent(type) ?? go.AddComponent(type);
         }
-        if (type == typeof(TMP_Text))
-            return Ui(name, owner).AddComponent<TextMeshProUGUI>();
         return null;
     }
 

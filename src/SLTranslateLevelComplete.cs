@@ -8,6 +8,12 @@ using TMPro;
 public class SLTranslateLevelComplete : MonoBehaviour
 {
     MultiLang ML;
+
+    void Start()
+    {
+        TranslateUI();
+    }
+
     private void TranslateUI()
     {
         ML = new MultiLang();

@@ -116,6 +116,7 @@ public static partial class Levels
         Button("Restart", menu, results.Restart);
         Button("Quit", menu, results.Quit);
         Wire(results);
+        Wire(menu.AddComponent<SLTranslateLevelComplete>());
         menu.SetActive(false);
         return menu;
     }

@@ -29,6 +29,7 @@ public class SuperLevelTests
         balance.MaxGameCycles = GameLoop.Instance.GameCycles + 2;
         output = session.Run("wait 4", "show");
         Assert.Contains("GameOverMenu/Counter = 3", output);
+        Assert.Contains("GameOverMenu/SLLvlComplete = Level complete!", output);
 
         output = session.Run("click GameOverMenu/SendScoresToLeaderboard", "click GameOverMenu/ShowLeaderboards");
         Assert.Contains("Leaderboard LEADERBOARD_ID_PLACEHOLDER: 3", output);
