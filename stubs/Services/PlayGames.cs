@@ -51,7 +51,6 @@ namespace GooglePlayGames
             public Score(long value, string leaderboardID) { this.value = value; this.leaderboardID = leaderboardID; }
             public long value { get; }
             public string leaderboardID { get; }
-            public string userID => "local";
         }
     }
 }

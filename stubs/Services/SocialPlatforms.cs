@@ -5,6 +5,5 @@ namespace UnityEngine.SocialPlatforms
     {
         long value { get; }
         string leaderboardID { get; }
-        string userID { get; }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
 
         public int pixelHeight => Screen.height;
-        public int pixelWidth => Screen.width;
 
         // The first active object tagged MainCamera that has an enabled Camera.
         public static Camera main

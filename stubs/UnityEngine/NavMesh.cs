@@ -44,7 +44,6 @@ namespace UnityEngine.AI
         }
 
         public Vector3 nextPosition => transform.position;
-        public float remainingDistance => Vector3.Distance(transform.position, destination);
 
         public bool SetDestination(Vector3 target)
         {
