@@ -1,6 +1,5 @@
 // The common level scene's jobs (issue 8), played through the player's scene code and commands.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,14 +10,7 @@ static class LevelPlay
     /// <summary>Boots scene on a fresh data folder holding a save, as after a start from the map.</summary>
     public static Session Start(string scene, Action<GameProgress.MainData> save = null)
     {
-        string dir = Directory.CreateTempSubdirectory("game-test-").FullName;
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        GameProgress progress = GameProgress.Instance;
-        progress.SaveFilePath = Path.Combine(dir, Path.GetFileName(progress.SaveFilePath));
-        progress.Data = new GameProgress.MainData();
-        save?.Invoke(progress.Data);
-        progress.Save(false);
-        return new Session(scene, dir);
+        return new Session(scene, null, save ?? (data => { }));
     }
 
     /// <summary>Scene 2 as the bare common level scene (no tutorial) with the given balance.</summary>

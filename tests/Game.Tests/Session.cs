@@ -9,13 +9,21 @@ public sealed class Session
 {
     public readonly string DataDir;
 
-    public Session(string scene, string dataDir = null)
+    /// save, when given, fills a new save that is written before the scene loads (as the map would).
+    public Session(string scene, string dataDir = null, Action<GameProgress.MainData> save = null)
     {
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         // The game's save singletons live for the whole process and fix their paths once.
         GameProgress.Instance.SaveFilePath = Path.Combine(DataDir, UnityEngine.Application.productName + ".bin");
         GameProgress.Instance.Data = null;
+        if (save != null)
+        {
+            GameProgress.Instance.Data = new GameProgress.MainData();
+            save(GameProgress.Instance.Data);
+            GameProgress.Instance.Save(false);
+            GameProgress.Instance.Data = null;
+        }
         GameDataSerialization.Instance.SaveFilePath = GameProgress.Instance.SaveFilePath;
         GameDataSerialization.Instance.LogFilePath = Path.ChangeExtension(GameProgress.Instance.SaveFilePath, ".log");
         PlayerCommands.Boot(scene);
