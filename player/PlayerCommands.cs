@@ -130,8 +130,10 @@ public static class PlayerCommands
             GameObject target = Find(names[i]);
             if (target == null)
                 output.WriteLine("no object " + names[i]);
-            else
+            else if (target.GetComponent<RectTransform>() != null)
                 EngineHost.MousePosition = target.transform.position;
+            else
+                EngineHost.MousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
             EngineHost.Frame();
         }
         EngineHost.MouseHeld = false;

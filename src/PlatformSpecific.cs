@@ -42,11 +42,13 @@ public static class PlatformSpecific
     }
 
     /// <summary>
-    /// Writes the WASD axes, scaled by speed, into xy[0] (x) and xy[1] (y).
+    /// Writes the pointer's (or first touch's) movement since the last frame, against the drag and
+    /// scaled by speed, into xy[0] (x) and xy[1] (y).
     /// </summary>
     public static void GetAxisXY(float[] xy, float speed)
     {
-        xy[0] = ((Input.GetKey("d") ? 1f : 0f) - (Input.GetKey("a") ? 1f : 0f)) * speed;
-        xy[1] = ((Input.GetKey("w") ? 1f : 0f) - (Input.GetKey("s") ? 1f : 0f)) * speed;
+        Vector2 delta = Input.touchCount > 0 ? Input.GetTouch(0).deltaPosition : new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
+        xy[0] = -delta.x * speed;
+        xy[1] = -delta.y * speed;
     }
 }

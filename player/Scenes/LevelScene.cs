@@ -19,16 +19,26 @@ public static class LevelScene
     public static GameObject Build(Action<GameBalance> balance = null)
     {
         GameObject camera = Obj("Main Camera", null, new Vector3(0f, 50f, 0f), "MainCamera");
+        // Looking down on the map, the camera's up is the map's +z.
+        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         Camera cam = camera.AddComponent<Camera>();
         cam.orthographicSize = 14f;
         GameLoop gameLoop = camera.AddComponent<GameLoop>();
         GameBalance gameBalance = camera.AddComponent<GameBalance>();
+        // Secretary runs event 2 (the beavers) only while event 1's warning has not begun, so the
+        // beavers and their Event2Length come first.
+        gameBalance.Event2MinStart = 120;
+        gameBalance.Event2MaxStart = 180;
+        gameBalance.Event1MinStart = 400;
+        gameBalance.Event1MaxStart = 460;
         if (balance != null)
             balance(gameBalance);
         Wire(camera.AddComponent<CharacterImages>());
         Audio(camera);
         CameraPan pan = camera.AddComponent<CameraPan>();
-        pan.PanSpeed = 1f;
+        // The map follows the pointer: CameraPan divides PanSpeed by 6, and a pixel spans
+        // 2 * size / height world units.
+        pan.PanSpeed = 6f * 2f * cam.orthographicSize / Screen.height;
         pan.Threshold = 0.01f;
         pan.MomentumFactor = 0.9f;
         pan.MobileMomentumFactor = 1f;
@@ -43,6 +53,11 @@ public static class LevelScene
         Dialogs(canvas);
         HeaderControllerEx header = Wire(Ui("Header", canvas).AddComponent<HeaderControllerEx>(), 6);
         header.HeaderBtn.onClick.AddListener(header.SwitchHeaderMode);
+        // The collapsed header hides the stock (ResourcesData) and the castle's progress (OtherData).
+        foreach (Component part in new Component[] { header.IceText, header.IceCubesText, header.FishText, header.FoodText, header.StarsText, header.CashText, header.CookiesTMP })
+            part.transform.SetParent(header.ResourcesData.transform);
+        foreach (Component part in new Component[] { header.CastleText, header.CastleSlider, header.Progress, header.Done_50, header.Done_75, header.Done_100 })
+            part.transform.SetParent(header.OtherData.transform);
         Actions(canvas);
         FastForward(canvas);
         Secretary(canvas);
@@ -162,6 +177,8 @@ public static class LevelScene
         GameObject group = Ui("FastForwardGroup", canvas);
         FastForwardController fastForward = group.AddComponent<FastForwardController>();
         Button("FastForward", group, () => fastForward.SpeedUp(true));
+        Button("FastForward3", group, () => fastForward.SpeedUp3(true));
+        Button("FastForward5", group, () => fastForward.SpeedUp5(true));
         Button("NormalSpeed", group, () => fastForward.SpeedUp(false));
     }
 

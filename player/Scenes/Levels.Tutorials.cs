@@ -31,7 +31,7 @@ public static partial class Levels
         tutorial.Arrow = TutorialUi("Arrow").gameObject;
         tutorial.WorldSpaceArrow = WorldSpaceArrow();
         tutorial.FastForward = TutorialUi("FastForwardGroup/FastForward").GetComponent<Button>();
-        tutorial.ConstructionProgress = TutorialUi("Header/Progress").gameObject;
+        tutorial.ConstructionProgress = TutorialUi("Header/OtherData/Progress").gameObject;
     }
 
     /// <summary>Tutorial 2: three cooks to retrain (Units[0..2]) and a fisher.</summary>

@@ -6,14 +6,21 @@ namespace UnityEngine
     public static class Input
     {
         static bool held, wasHeld;
+        static Vector3 lastMouse, mouseDelta;
 
         internal static void Advance()
         {
             wasHeld = held;
             held = EngineHost.MouseHeld;
+            // As a touch does, the pointer moves only while it is held; a press starts where it lands.
+            mouseDelta = held && wasHeld ? EngineHost.MousePosition - lastMouse : Vector3.zero;
+            lastMouse = EngineHost.MousePosition;
         }
 
         internal static void Reset() => held = wasHeld = false;
+
+        /// "Mouse X" and "Mouse Y": the pointer's movement since the last frame, in pixels.
+        public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouseDelta.x : axisName == "Mouse Y" ? mouseDelta.y : 0f;
 
         public static Vector3 mousePosition => EngineHost.MousePosition;
         public static bool GetMouseButton(int button) => button == 0 && held;

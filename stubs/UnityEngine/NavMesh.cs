@@ -14,9 +14,9 @@ namespace UnityEngine.AI
 
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            // The stand-in's mesh is the ground plane y = 0.
-            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z) };
-            return true;
+            // The stand-in's mesh is the map's ground: y = 0, x and z within +-30.
+            hit = new NavMeshHit { position = new Vector3(Mathf.Clamp(sourcePosition.x, -30f, 30f), 0f, Mathf.Clamp(sourcePosition.z, -30f, 30f)) };
+            return Vector3.Distance(sourcePosition, hit.position) <= maxDistance;
         }
     }
 

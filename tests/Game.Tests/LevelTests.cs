@@ -38,8 +38,12 @@ public class LevelTests
         string shown = s.Run("wait 40", "show");
         Assert.True(Loop.Storage.Food > 0);
         Assert.Equal(0, Loop.Storage.Fish);
-        Assert.Contains("Header/FoodText = " + Loop.Storage.Food / 100, shown);
+        Assert.Contains("Header/ResourcesData/FoodText = " + Loop.Storage.Food / 100, shown);
         Assert.Contains("Header/TimeLeftText = 19:2", shown);
+        shown = s.Run("click HeaderBtn", "wait 2", "show");
+        Assert.DoesNotContain("FoodText", shown);
+        Assert.DoesNotContain("CastleText", shown);
+        Assert.Contains("Header/ResourcesData/FoodText = " + Loop.Storage.Food / 100, s.Run("click HeaderBtn", "show"));
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -120,7 +124,15 @@ public class LevelTests
         Session s = LevelPlay.Level();
         s.Run("click FastForward");
         Assert.Equal(2f, Time.timeScale);
-        s.Run("click NormalSpeed", "click PauseButton", "wait 1");
+        foreach (int speed in new[] { 3, 5 })
+        {
+            int cycles = Loop.GameCycles;
+            s.Run("click FastForward" + speed, "wait 2");
+            Assert.InRange(Loop.GameCycles - cycles, 2 * speed - 1, 2 * speed + 1);
+        }
+        s.Run("click NormalSpeed", "wait 1");
+        Assert.Equal(1f, Time.timeScale);
+        s.Run("click PauseButton", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         s.Run("click Resume", "wait 1");
         Assert.Equal(1f, Time.timeScale);
@@ -156,16 +168,36 @@ public class LevelTests
     }
 
     [Fact]
-    public void TappedLogsFreeTheUnitsAndClearTheBeavers()
+    public void TappedLogsClearTheBeaversBeforeTheMadamComes()
     {
-        Session s = LevelPlay.Level(b => { b.Cooks = 1; b.Event1MinStart = b.Event1MaxStart = 5000; b.Event2MinStart = b.Event2MaxStart = 22; });
-        s.Run("wait 25");
+        Session s = LevelPlay.Level(b => b.Cooks = 1);
+        s.Run("click FastForward5", "wait 38", "click NormalSpeed", "click Secretary/Btn1");
+        Assert.Equal(Loop.ML.GetStringEx("irr_bv_start"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
+        s.Run("click InfoDialog/OkBtn", "wait 1");
         for (int i = 0; i < 5; i++)
             s.Run("tap Log" + i, "wait 1");
         s.Run("wait 2");
-        Assert.True(Loop.Event2Finished);
         Assert.True(Loop.IrritatingBeavers.Success);
         Assert.All(Loop.Units, u => Assert.False(u.Stuck));
+        Assert.Equal(Loop.ML.GetStringEx("irr_bv_success"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
+        s.Run("click InfoDialog/OkBtn", "wait 1", "click FastForward5", "wait 60");
+        Assert.Contains(Loop.Units, u => u is DistractingFemale);
+    }
+
+    [Fact]
+    public void DraggingPansTheCameraAndClearsTheSelection()
+    {
+        Session s = LevelPlay.Start("10");
+        LevelSystem7.Instance.PhaseLifeSpan = 1;
+        s.Run("wait 2.5", "click InfoDialog/OkBtn", "wait 2.5", "click InfoDialog/OkBtn", "wait 2.5");
+        CanvasGroup strip = LevelSystem7.Instance.SwipeControl.GetComponent<CanvasGroup>();
+        Assert.Equal(1f, strip.alpha);
+        s.Run("tap " + LevelPlay.Unit("Cook_").SpriteHandler.Name, "drag CM_P_02 StorageBuilding", "wait 1");
+        Assert.Null(Loop.SelectedEmployee);
+        Assert.True(Loop.transform.position.z > 5f);
+        Assert.Equal(0f, strip.alpha);
+        s.Run("drag StorageBuilding CM_P_02", "wait 1");
+        Assert.Equal(1f, strip.alpha);
     }
 
     [Fact]

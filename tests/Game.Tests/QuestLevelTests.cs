@@ -194,5 +194,16 @@ public class QuestLevelTests
         cook.SpriteHandler.NavMeshAgent.Warp(king.SpriteHandler.UnitObj.transform.position + new Vector3(20f, 0f, 0f));
         session.Run("wait 7");
         Assert.False(cook.CompletelyStuck);
+
+        // Whatever wanders stays on the map's ground.
+        for (int second = 0; second < 60; second++)
+        {
+            session.Run("wait 1");
+            foreach (Employee unit in GameLoop.Instance.Units)
+            {
+                Vector3 position = unit.SpriteHandler.UnitObj.transform.position;
+                Assert.True(Mathf.Abs(position.x) <= 30f && Mathf.Abs(position.z) <= 30f, unit.SpriteHandler.Name + " at " + position);
+            }
+        }
     }
 }
