@@ -286,6 +286,7 @@ public class LevelDataLoader : MonoBehaviour {
         }
 
         scrollSnap = GetComponent<UnityEngine.UI.Extensions.ScrollSnap>();
+        StartCoroutine(moveScrollSnap());
     }
 
     private IEnumerator moveScrollSnap() {

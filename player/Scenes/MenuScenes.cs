@@ -47,6 +47,7 @@ public static class MenuScenes
         GameObject map = Ui("Map", window);
         map.AddComponent<LevelImages>().Pictures = LevelLineImages();
         LevelDataLoader loader = map.AddComponent<LevelDataLoader>();
+        map.AddComponent<UnityEngine.UI.Extensions.ScrollSnap>();
         foreach (string building in Buildings)
             typeof(LevelDataLoader).GetField(building).SetValue(loader, Ui<Image>(building, map).gameObject);
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using Xunit;
 
 public class MenuTests : IDisposable
@@ -44,6 +45,25 @@ public class MenuTests : IDisposable
         Assert.Contains("Level2 [button]", shown);
         Assert.Equal("SpriteRescue1", PlayerCommands.Find("Map/Rescue").GetComponent<Image>().sprite.name);
         Assert.Equal("GM_levelLine_L1S2", PlayerCommands.Find("Level1/Image").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void MapScrollsOneScreenEachHalfSecondPerCompletedLevel12And13()
+    {
+        Session session = new Session("1", null, data =>
+        {
+            data.SetLevelData(GameLevels.Level6, 1, false, -2);
+            data.SetLevelData(GameLevels.Level8, 1, false, -2);
+        });
+        Func<int> screen = () => PlayerCommands.Find("Map").GetComponent<ScrollSnap>().CurrentScreen;
+        session.Run("wait 0.7");
+        Assert.Equal(1, screen());
+        session.Run("wait 0.5");
+        Assert.Equal(2, screen());
+        session.Run("wait 1");
+        Assert.Equal(2, screen());
+        new Session("1").Run("wait 2");
+        Assert.Equal(0, screen());
     }
 
     [Fact]
