@@ -267,6 +267,7 @@ public static class MenuScenes
             if (method.Name.StartsWith("Trigger"))
                 Button("Demo" + method.Name.Substring(7).Replace("Animation", ""), encyclopedia, Handler(shop, method.Name));
         Wire(shop);
+        Button("ResetBuys", Ui("Debug", root), shop.ResetBuys);
         Button("Exit", root, shop.Exit);
     }
 

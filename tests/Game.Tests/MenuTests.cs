@@ -143,7 +143,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void ShopSellsPremiumActionsForCookiesAndTooFewBuysNothing()
+    public void ShopSellsPremiumActionsForCookiesTooFewBuysNothingAndResetBuysZeroesThem()
     {
         Session session = new Session("1");
         Save(data => data.Cookies = 100);
@@ -154,6 +154,11 @@ public class MenuTests : IDisposable
         Assert.Equal(1, Stock(GameProgress.PremiumActionsListing.Kick));
         Assert.Equal(0, Stock(GameProgress.PremiumActionsListing.Thunder));
         Assert.Contains("kickCountText = 1", session.Run("show"));
+
+        PlayerPrefs.SetInt("NoAds", 1);
+        Assert.Contains("cookiesCountText = 0", session.Run("click ResetBuys", "show"));
+        Assert.Equal(0, PlayerPrefs.GetInt("NoAds"));
+        Assert.Contains("Map/Cookies = 0", session.Run("click Exit", "show"));
     }
 
     [Fact]
