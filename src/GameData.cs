@@ -461,7 +461,7 @@ public class GameDataSerialization
     private static GameDataSerialization instance;
     private GameDataSerialization()
     {
-        SaveFilePath = Application.persistentDataPath + Path.DirectorySeparatorChar + Application.productName + ".bin";
+        SaveFilePath = Application.persistentDataPath + Path.DirectorySeparatorChar + Application.productName + "Snapshot.bin";
         LogFilePath = Application.persistentDataPath + Path.DirectorySeparatorChar + Application.productName + ".log";
     }
 

@@ -212,15 +212,20 @@ public class LevelTests
     [Fact]
     public void DebugWindowsAddStockRetrainAndSnapshotTheLevel()
     {
-        Session s = LevelPlay.Level(b => b.Cooks = 1);
+        Session s = LevelPlay.Level(b => b.Cooks = 1, d => { d.Cookies = 42; d.SetLevelData(GameLevels.EducationalLevel1, 2, false, -2); });
         s.Run("click Add", "click Food 300", "click Add", "wait 1");
         Assert.Equal(400, Loop.Storage.Food);
-        s.Run("tap " + LevelPlay.Unit("Cook_").SpriteHandler.Name, "click Educate", "click Fishers 0", "wait 1");
+        // With no snapshot yet, LoadSnapshot leaves the level as it is.
+        s.Run("tap " + LevelPlay.Unit("Cook_").SpriteHandler.Name, "click Educate", "click Fishers 0", "wait 1", "click LoadSnapshot");
         Assert.Equal((0, 1), (Loop.totalCooks, Loop.totalFishers));
         s.Run("click SaveSnapshot");
         int cycles = Loop.GameCycles;
-        s.Run("wait 5", "click LoadSnapshot");
-        Assert.Equal(cycles, Loop.GameCycles);
+        s.Run("wait 5", "click Add", "click Food 400", "click Add", "click LoadSnapshot");
+        Assert.Equal((cycles, 400), (Loop.GameCycles, Loop.Storage.Food));
         Assert.Equal("Fisher", Assert.Single(Loop.Units).GetType().Name);
+        // The snapshot has its own file: the map still reads the progress save.
+        string map = s.Run("scene 1", "show");
+        Assert.Contains("Cookies = 42", map);
+        Assert.Contains("Level2 [button]", map);
     }
 }

@@ -24,7 +24,7 @@ public sealed class Session
             GameProgress.Instance.Save(false);
             GameProgress.Instance.Data = null;
         }
-        GameDataSerialization.Instance.SaveFilePath = GameProgress.Instance.SaveFilePath;
+        GameDataSerialization.Instance.SaveFilePath = Path.Combine(DataDir, Path.GetFileName(GameDataSerialization.Instance.SaveFilePath));
         GameDataSerialization.Instance.LogFilePath = Path.ChangeExtension(GameProgress.Instance.SaveFilePath, ".log");
         PlayerCommands.Boot(scene);
     }
