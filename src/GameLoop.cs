@@ -799,6 +799,7 @@ public class GameLoop : MonoBehaviour
                         min = time / 60;
                         sec = time - min * 60;
 
+                        GameDataSerialization.Instance.SaveScore();
                         ConsolePanel.Show("Time " + min + ":" + sec.ToString("D2") + "\nPoints " + SuperLevelController.Instance.BonusPoints);
                     }
                     // Standard Levels
@@ -818,6 +819,7 @@ public class GameLoop : MonoBehaviour
                         // Если условия выполняются...
                         if (canEndLevel)
                         {
+                            GameDataSerialization.Instance.SaveScore();
                             CancelInvoke("CustomUpdate");
 
                             // Отключаем возможность двигать камеру

@@ -227,5 +227,11 @@ public class LevelTests
         string map = s.Run("scene 1", "show");
         Assert.Contains("Cookies = 42", map);
         Assert.Contains("Level2 [button]", map);
+        // A level won by the castle leaves its line in the score log, which the next level shows.
+        s.Run("scene 2");
+        Loop.Castle.Prebuilt = Loop.Balance.CastleCapacity;
+        s.Run("wait 5", "scene 2");
+        Assert.Contains("EducationalLevel1 -> 2000 (100%)", s.Run("click ShowScores", "show"));
+        Assert.DoesNotContain("EducationalLevel1 ->", s.Run("click Close", "click DeleteScores", "click ShowScores", "show"));
     }
 }
