@@ -153,7 +153,8 @@ public class GameDataSerialization
 
         void CreateUnitsFromUnitData()
         {
-            for(int i = 0; i < unitsDataArray.Length; i++)
+            // A save taken with no units holds no array.
+            for(int i = 0; unitsDataArray != null && i < unitsDataArray.Length; i++)
             {
                 GameLoop.Instance.UpgradeSystem.AddUnit(System.Type.GetType(unitsDataArray[i].UnitType), Destinations.Entrance.position);
             }
@@ -320,6 +321,7 @@ public class GameDataSerialization
                 employee.Stars = stars;
                 employee.Performance = performance;
                 employee.Task = task;
+                employee.SpriteHandler.SpriteRenderer.enabled = spriteRendererEnabled;
                 employee.SpriteHandler.NavMeshAgent.enabled = navMeshAgentEnabled;
                 employee.SpriteHandler.Touched = touched;
                 employee.SpriteHandler.Selected = selected;
@@ -455,6 +457,28 @@ public class GameDataSerialization
         }
     }
 
+    // Only lets the snapshot's own data types be read back
+    private sealed class SaveDataBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            // Array types are unwrapped to their element type, so arrays of allowed types pass as
+            // well.
+            System.Type type = System.Type.GetType(typeName + ", " + assemblyName, false);
+            System.Type elementType = type;
+            while (elementType != null && elementType.IsArray)
+            {
+                elementType = elementType.GetElementType();
+            }
+            if (elementType == null || !(elementType.IsPrimitive || elementType == typeof(string) || elementType == typeof(GameData) || elementType.DeclaringType == typeof(GameData) || elementType == typeof(IrritatingBeaversData) || elementType == typeof(SVector2) || elementType == typeof(CustomVector2)
+                || elementType == typeof(GameActions) || elementType == typeof(StatusImages) || elementType == typeof(Tasks) || elementType == typeof(CargoTypes) || elementType == typeof(LogicalDestinations)))
+            {
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in save file: " + typeName);
+            }
+            return type;
+        }
+    }
+
     public string SaveFilePath;
     public string LogFilePath;
     private GameData gameData;
@@ -513,12 +537,15 @@ public class GameDataSerialization
                 using (FileStream fs = File.Open(SaveFilePath, FileMode.Open))
                 {
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    bf.Binder = new SaveDataBinder();
                     byte[] key = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
                     byte[] iv = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x0C, 0x0D, 0x0E, 0x0F, 0x10 };
                     using (System.Security.Cryptography.CryptoStream stream = new System.Security.Cryptography.CryptoStream(
                         fs,
                         new System.Security.Cryptography.DESCryptoServiceProvider().CreateDecryptor(key, iv), System.Security.Cryptography.CryptoStreamMode.Read))
                     {
+                        // A type outside the binder's list throws here, and the catch below turns
+                        // it into a false return.
                         gameData = (GameData)bf.Deserialize(stream);
                     }
                     gameData.Set();

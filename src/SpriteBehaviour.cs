@@ -214,7 +214,6 @@ public class SpriteBehaviour : MonoBehaviour
                 // A null AcceptableSelectionType allows any unit type to be selected.
                 if (GameLoop.Instance.AcceptableSelectionType == null || GameLoop.Instance.AcceptableSelectionType == SpriteHandler.Master.GetType())
                 {
-                    selectionProcessed = true;
                     Ray ray = GameLoop.Instance.MainCamera.ScreenPointToRay(UnityEngine.Input.mousePosition);
                     RaycastHit hit;
                     // Each unit raycasts on its own and reacts only if the hit object's name
@@ -224,6 +223,7 @@ public class SpriteBehaviour : MonoBehaviour
                           && SpriteHandler.NavMeshAgent.enabled
                           && Time.timeScale == GameLoop.Instance.Balance.GameSpeed)
                     {
+                        selectionProcessed = true;
                         SpriteHandler.Touched = true;
                         // DistractingFemale, NervousKing and distracted units register the touch
                         // but cannot be selected or drained.
@@ -248,12 +248,12 @@ public class SpriteBehaviour : MonoBehaviour
             }
         }
 
-        // Speed is set only when no tap was handled this frame.
+        // Speed is set only when this unit was not tapped this frame.
         if (!selectionProcessed)
         {
-            // Arrived, targeted, mid-action or stuck units stop unless distracted, which keeps
-            // them moving.
-            if ((SpriteHandler.ReachedDestination() || SpriteHandler.Master.IsTargeted || ActionTime > 0f || SpriteHandler.Master.CompletelyStuck)
+            // Arrived, targeted, mid-action, stuck or furious units in their stop phase stop
+            // unless distracted, which keeps them moving.
+            if ((SpriteHandler.ReachedDestination() || SpriteHandler.Master.IsTargeted || ActionTime > 0f || SpriteHandler.Master.CompletelyStuck || (FuryStopTime > 0f && SpriteHandler.Master.Fury == SpriteHandler.Master.MaxFury))
                 && !SpriteHandler.Master.Distracted)
             {
                 SpriteHandler.NavMeshAgent.speed = 0f;

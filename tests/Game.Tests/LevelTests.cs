@@ -255,6 +255,10 @@ public class LevelTests
         s.Run("wait 5", "click Add", "click Food 400", "click Add", "click LoadSnapshot");
         Assert.Equal((cycles, 400), (Loop.GameCycles, Loop.Storage.Food));
         Assert.Equal("Fisher", Assert.Single(Loop.Units).GetType().Name);
+        // A snapshot holding a type that is not one of the snapshot's own is refused.
+        Loop.Storage.Positions[0] = new OtherVector();
+        s.Run("click SaveSnapshot");
+        Assert.False(GameDataSerialization.Instance.Load());
         // The snapshot has its own file: the map still reads the progress save.
         string map = s.Run("scene 1", "show");
         Assert.Contains("Cookies = 42", map);
@@ -265,5 +269,16 @@ public class LevelTests
         s.Run("wait 5", "scene 2");
         Assert.Contains("EducationalLevel1 -> 2000 (100%)", s.Run("click ShowScores", "show"));
         Assert.DoesNotContain("EducationalLevel1 ->", s.Run("click Close", "click DeleteScores", "click ShowScores", "show"));
+        // A snapshot taken with no units loads back in full.
+        s = LevelPlay.Level();
+        int food = Loop.Storage.Food;
+        s.Run("click SaveSnapshot", "click Add", "click Food 300", "click Add", "click LoadSnapshot");
+        Assert.Equal(food, Loop.Storage.Food);
+    }
+
+    [Serializable]
+    class OtherVector : CustomVector2
+    {
+        public OtherVector() : base(0f, 0f, false) { }
     }
 }
