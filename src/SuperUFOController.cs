@@ -317,11 +317,13 @@ public class SuperUFOController : MonoBehaviour
             {
                 // Picks random employees until an untargeted one is found. If every unit is at
                 // Balance.MaxFury, it leaves instead. With no units at all, the count matches 0
-                // and it also leaves before any index is read.
+                // and it also leaves before any index is read. If every unit is already targeted,
+                // it picks again on the next frame.
                 while (Hostage == null && !leave)
                 {
                     int unitIndex = UnityEngine.Random.Range(0, GameLoop.Instance.Units.Count);
                     int fuckYa = 0;
+                    int targeted = 0;
                     int i = GameLoop.Instance.Units.Count;
                     while (i-- > 0)
                     {
@@ -329,12 +331,21 @@ public class SuperUFOController : MonoBehaviour
                         {
                             fuckYa++;
                         }
+                        if (GameLoop.Instance.Units[i].IsTargeted)
+                        {
+                            targeted++;
+                        }
                     }
 
                     if (GameLoop.Instance.Units.Count == fuckYa)
                     {
                         NavMeshAgent.SetDestination(Destinations.Entrance.position);
                         leave = true;
+                        break;
+                    }
+
+                    if (GameLoop.Instance.Units.Count == targeted)
+                    {
                         break;
                     }
 
@@ -347,6 +358,12 @@ public class SuperUFOController : MonoBehaviour
                         hostageCount += 1;
                         UnitStatusManager.SetAndShowStatusImage(Hostage, StatusImages.WTF);
                     }
+                }
+
+                // Still null when the loop above stopped in order to leave or to wait.
+                if (Hostage == null)
+                {
+                    return;
                 }
 
                 // After a glide the agent stays disabled until contact is confirmed below, and

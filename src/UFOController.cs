@@ -322,11 +322,13 @@ public class UFOController : MonoBehaviour
             {
                 // Keeps drawing random units until an untargeted one is found, or until every unit
                 // is at Balance.MaxFury, which sends the saucer to the entrance. With no units,
-                // both counts are zero and it leaves straight away, before any index is used.
+                // both counts are zero and it leaves straight away, before any index is used. When
+                // every unit is already targeted, it draws again on the next frame.
                 while (Hostage == null)
                 {
                     int randomIndex = UnityEngine.Random.Range(0, GameLoop.Instance.Units.Count);
                     int totalFury = 0;
+                    int totalTargeted = 0;
 
                     int i = GameLoop.Instance.Units.Count;
                     while (i-- > 0)
@@ -335,12 +337,21 @@ public class UFOController : MonoBehaviour
                         {
                             totalFury++;
                         }
+                        if (GameLoop.Instance.Units[i].IsTargeted)
+                        {
+                            totalTargeted++;
+                        }
                     }
 
                     if (GameLoop.Instance.Units.Count == totalFury)
                     {
                         NavMeshAgent.SetDestination(Destinations.Entrance.position);
                         leave = true;
+                        break;
+                    }
+
+                    if (GameLoop.Instance.Units.Count == totalTargeted)
+                    {
                         break;
                     }
 
@@ -353,7 +364,7 @@ public class UFOController : MonoBehaviour
                     }
                 }
 
-                // Still null only when the loop above stopped in order to leave.
+                // Still null only when the loop above stopped in order to leave or to wait.
                 if (Hostage == null)
                 {
                     return;

@@ -68,4 +68,28 @@ public class SuperLevelTests
         Assert.Equal(0, SuperLevelController.Instance.BonusPoints);
         Assert.Equal(0, GameLoop.Instance.Storage.Meteorites);
     }
+
+    [Fact]
+    public void UfoWaitsWhileAllAreTargetedAndLeavesEmptyWhenAllAreFurious()
+    {
+        Session session = new Session("14");
+        session.Run("wait 2.5", "click YesNoDialog/NoBtn", "wait 1");
+        foreach (Employee u in GameLoop.Instance.Units)
+            u.IsTargeted = true;
+        SuperLevelController.Instance.InitiateInteractiveEvent(InteractiveEvents.UFO);
+        SuperUFOController ufo = GameObject.Find("UFO(Clone)").GetComponent<SuperUFOController>();
+        // It turns to seeking after 5 s; a frame stuck drawing targets is let go after the limit.
+        System.Threading.Tasks.Task frames = System.Threading.Tasks.Task.Run(() => session.Run("click InfoDialog/OkBtn", "wait 7"));
+        bool done = frames.Wait(System.TimeSpan.FromSeconds(30));
+        GameLoop.Instance.Units[0].IsTargeted = false;
+        frames.Wait();
+        Assert.True(done);
+        Assert.Null(ufo.Hostage);
+
+        foreach (Employee u in GameLoop.Instance.Units)
+            u.Fury = GameLoop.Instance.Balance.MaxFury;
+        session.Run("wait 30");
+        Assert.Null(GameObject.Find("UFO(Clone)"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }

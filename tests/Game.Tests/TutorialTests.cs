@@ -99,6 +99,18 @@ public class TutorialTests
         Assert.Null(ufo.Hostage);
         Assert.True(hostage.SpriteHandler.NavMeshAgent.enabled);
         Assert.NotEqual(1, hostage.EventDataInt);
+        // With every penguin targeted, the freed saucer seeks again after 5 s and waits; a frame
+        // stuck drawing targets is let go after the limit.
+        foreach (Employee u in Loop.Units)
+            u.IsTargeted = true;
+        System.Threading.Tasks.Task frames = System.Threading.Tasks.Task.Run(() => s.Run("wait 7"));
+        bool done = frames.Wait(TimeSpan.FromSeconds(30));
+        hostage.IsTargeted = false;
+        frames.Wait();
+        Assert.True(done);
+        UFOController[] ufos = Enumerable.Range(0, 3).Select(i => PlayerCommands.Find("UFOShip" + i)?.GetComponent<UFOController>()).Where(u => u != null).ToArray();
+        foreach (Employee u in Loop.Units)
+            u.IsTargeted = ufos.Any(x => x.Hostage == u);
         Loop.Castle.Prebuilt = Loop.Castle.Capacity;
         Follow(s, () => Scene == 5);
         Assert.Equal(3, GameProgress.Instance.Data.GetLevelData(2).Completion);
