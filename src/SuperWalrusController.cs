@@ -26,12 +26,12 @@ public class SuperWalrusController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows 30 minus the whole seconds elapsed, refreshed every 0.15 s, so 12.7 s shows 18. It
-    /// does not read WalrusLifeSpan.
+    /// Shows WalrusLifeSpan minus the whole seconds elapsed, refreshed every 0.15 s, so with a
+    /// lifespan of 30, 12.7 s shows 18.
     /// </summary>
     private void updateCountDown()
     {
-        Timer.text = (30 - (int)(walrusPresentForSeconds)).ToString();
+        Timer.text = (WalrusLifeSpan - (int)(walrusPresentForSeconds)).ToString();
     }
 
     #endregion

@@ -80,9 +80,8 @@ public static partial class Levels
     }
 
     /// <summary>
-    /// Each event once, one at a time (a lone weight of 100 still leaves the draw 1 in 100 for no
-    /// event), then a draw every minute from weights that grow while an event is not drawn; the
-    /// last event drawn gets half its weight.
+    /// Each event once, one at a time, then a draw every minute from weights that grow while an
+    /// event is not drawn; the last event drawn gets half its weight.
     /// </summary>
     static GameEventUnit[] SlEvents()
     {
@@ -167,10 +166,7 @@ public static partial class Levels
         SphereCollider area = walrus.AddComponent<SphereCollider>();
         area.isTrigger = true;
         area.radius = 4f;
-        SuperWalrusController controller = walrus.AddComponent<SuperWalrusController>();
-        controller.Timer = Ui<Text>("Timer", walrus);
-        // Its timer counts down from 30.
-        controller.WalrusLifeSpan = 30f;
+        walrus.AddComponent<SuperWalrusController>().Timer = Ui<Text>("Timer", walrus);
         return EngineHost.Prefab(walrus);
     }
 }
