@@ -140,43 +140,43 @@ public class SuperLevelEventsGenerator : MonoBehaviour
 
         int total = nothing + boxes + cook + king + madam + snow + ufo + walrus;
         // The upper bound is exclusive, so lotery runs from 0 to total-1. With total 0 it is 0,
-        // and the first check returns None.
+        // no band holds it, and None is returned.
         int lotery = Random.Range(0, total);
 
         print("Рандом выпал " + lotery + " из " + total);
 
         // распределяем интервалы
-        if (lotery <= nothing) { totalNoEvent = 0; return InteractiveEvents.None; }
+        if (lotery < nothing) { totalNoEvent = 0; return InteractiveEvents.None; }
         else
         {
             // Each subtraction moves lotery to the start of the next event's band. The winner's
             // running total is reset so its accumulated weight starts over.
             lotery -= nothing;
-            if (lotery <= boxes) { totalBoxes = 0; return InteractiveEvents.Boxes; }
+            if (lotery < boxes) { totalBoxes = 0; return InteractiveEvents.Boxes; }
             else
             {
                 lotery -= boxes;
-                if (lotery <= cook) { totalCook = 0; return InteractiveEvents.Cook; }
+                if (lotery < cook) { totalCook = 0; return InteractiveEvents.Cook; }
                 else
                 {
                     lotery -= cook;
-                    if (lotery <= king) { totalKing = 0; return InteractiveEvents.King; }
+                    if (lotery < king) { totalKing = 0; return InteractiveEvents.King; }
                     else
                     {
                         lotery -= king;
-                        if (lotery <= madam) { totalMadam = 0; return InteractiveEvents.Madam; }
+                        if (lotery < madam) { totalMadam = 0; return InteractiveEvents.Madam; }
                         else
                         {
                             lotery -= madam;
-                            if (lotery <= snow) { totalSnow = 0; return InteractiveEvents.Snow; }
+                            if (lotery < snow) { totalSnow = 0; return InteractiveEvents.Snow; }
                             else
                             {
                                 lotery -= snow;
-                                if (lotery <= ufo) { totalUFO = 0; return InteractiveEvents.UFO; }
+                                if (lotery < ufo) { totalUFO = 0; return InteractiveEvents.UFO; }
                                 else
                                 {
                                     lotery -= ufo;
-                                    if (lotery <= walrus) { totalWalrus = 0; return InteractiveEvents.Walrus; }
+                                    if (lotery < walrus) { totalWalrus = 0; return InteractiveEvents.Walrus; }
                                     else print("FindLuckyEvent до сюда не должен никогда доходить");
                                 }
                             }
