@@ -120,6 +120,8 @@ public class SuperLevelController : MonoBehaviour {
 
     private bool oneMoreRun;
 
+    private bool refreshingQuests;
+
     private bool firstQuestPassed;
 
     private InteractiveEvents currentInteractiveEvent;
@@ -856,8 +858,13 @@ public class SuperLevelController : MonoBehaviour {
             GameLoop.Instance.HeaderControllerEx.UpdateStats();
 
             // Refreshes badges and buttons right away. If the inherited bonus is already below 1
-            // s, this replaces the slot again.
-            managedUpdate();
+            // s, this replaces the slot again, but that replacement refreshes no further, so bonuses
+            // too small to last do not replace slots without end.
+            if (!refreshingQuests) {
+                refreshingQuests = true;
+                managedUpdate();
+                refreshingQuests = false;
+            }
         }
     }
 
