@@ -33,6 +33,16 @@ public class SLChiefController : MonoBehaviour
 				StartCoroutine(Logic());
         InvokeRepeating("updateCountDown", 1.0f, 1.0f);
 		}
+
+		/// <summary>
+		/// Deactivation stops the idle cycle and Start does not run again, so a later activation
+		/// starts it here; the first activation leaves it to Start.
+		/// </summary>
+		void OnEnable()
+		{
+				if (animator != null)
+						StartCoroutine(Logic());
+		}
 		
 		void Wait1() {
 			animator.SetTrigger("Wait1");

@@ -71,7 +71,7 @@ public class SuperBoxController : MonoBehaviour
 
             // The list exists only when two or more tagged boxes were found, so with exactly one
             // other box the spacing check runs against that one position.
-            if (otherBoxesPositions != null && otherBoxesPositions.Count > 1)
+            if (otherBoxesPositions != null && otherBoxesPositions.Count > 0)
             {
                 for (int i = otherBoxesPositions.Count - 1; i >= 0; i--)
                 {
@@ -119,6 +119,11 @@ public class SuperBoxController : MonoBehaviour
         }
 
         destination = GetRandomSampledPointInSquareXZ(Vector3.zero, GameLoop.Instance.CameraPan.mapX, GameLoop.Instance.CameraPan.mapY);
+        if (destination == Vector3.zero)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
         // Only X jumps to the target; Y and Z keep the spawn values, so Update slides the box in
         // along those axes. This is the falling in.
         transform.position = new Vector3(destination.x, transform.position.y, transform.position.z);
@@ -370,11 +375,11 @@ public class SuperBoxController : MonoBehaviour
 
     void Update()
     {
-        // The 30 s lifespan also runs while the box is opened, so an opened box can be destroyed
-        // before its coroutine ends.
+        // The 30 s lifespan ends only an unopened box; an opened box is destroyed by its coroutine
+        // once the message is shown.
         lifeSpan -= Time.deltaTime;
 
-        if (lifeSpan <= 0)
+        if (lifeSpan <= 0 && spriteRenderer.sprite != BoxOpened)
         {
             Destroy(this.gameObject);
         }
