@@ -37,6 +37,15 @@ public class SuperLevelTests
         session.Run("click GameOverMenu/Restart");
         Assert.Equal(14, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(0, SuperLevelController.Instance.BonusPoints);
+
+        // A preview drawn with no time bonus (as late in a level) runs out at once in its slot.
+        SuperLevelController.Instance.Profit = 0f;
+        session.Run("wait 2.5", "click YesNoDialog/NoBtn", "wait 3", "click AcceptBtn1");
+        Storage storage = GameLoop.Instance.Storage;
+        storage.Cash = storage.Fish = storage.Food = storage.Ice = storage.IceCubes = storage.Meteorites = 500;
+        output = session.Run("wait 1", "click AcceptBtn1", "wait 2", "show");
+        Assert.True(SuperLevelController.Instance.BonusPoints > 3);
+        Assert.Contains("SuperLevel/QuestTimeBonusText1 = +0:00", output);
     }
 
     [Fact]
@@ -46,15 +55,21 @@ public class SuperLevelTests
         session.Run("wait 2.5", "click YesNoDialog/NoBtn", "wait 1");
         SuperLevelController sl = SuperLevelController.Instance;
 
-        // The events generator's call at the event's time.
-        sl.InitiateInteractiveEvent(InteractiveEvents.Snow);
-        session.Run("click InfoDialog/OkBtn", "wait 11");
+        // The events generator draws the only weight there is at the event's time.
+        GameObject.Find("SuperLevelEventsGenerator").GetComponent<SuperLevelEventsGenerator>().interactiveEventsList =
+            new[] { new GameEventUnit { eventTime = GameLoop.Instance.GameCycles + 1, Snow = 1 } };
+        session.Run("wait 1.5", "click InfoDialog/OkBtn", "wait 11");
         Assert.False(GameLoop.Instance.Storage.CanBeAccessed);
         Assert.Same(sl.Storage3, sl.StorageBuilding.sprite);
 
         session.Run("tap StorageBuilding", "wait 2");
         Assert.True(GameLoop.Instance.Storage.CanBeAccessed);
         Assert.Same(sl.Storage0, sl.StorageBuilding.sprite);
+
+        // A walrus counts down from its lifespan of 120 s.
+        sl.InitiateInteractiveEvent(InteractiveEvents.Walrus);
+        string output = session.Run("click InfoDialog/OkBtn", "wait 12.5", "show");
+        Assert.Contains("Walrus(Clone)/Timer = 108", output);
     }
 
     [Fact]
