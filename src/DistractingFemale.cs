@@ -79,10 +79,10 @@ public class DistractingFemale : Employee {
         Performance = (1f + (float)touchCount/2.0f)*2;
 
         // WillPower drops by one per AI call; at zero she leaves unless the talks are already
-        // done.
+        // done or she is already leaving.
         if(WillPower > 0) {
             WillPower--;
-        } else if(touchCount < Iterations) {
+        } else if(touchCount <= Iterations && Task != Tasks.Leave) {
             // Setting touchCount to Iterations blocks further dialogs without counting this as a
             // success.
             touchCount = Iterations;

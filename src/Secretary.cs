@@ -16,7 +16,7 @@ public class Secretary : MonoBehaviour
 
     bool doBlinking = false, messageAcvtive = false,    // служебные переменные
         messageWasRead = false, showResults = false,
-        blink = false;
+        blink = false, event1Reported = false;
     AudioSource tempAudioSource;
 
     #endregion
@@ -73,7 +73,8 @@ public class Secretary : MonoBehaviour
     public void ManagedUpdate()
     {
         // This runs every managed tick from the warning window until the event finishes. Sound
-        // plays and the event starts only on the exact cycle, so a skipped cycle would miss them.
+        // plays and event 1 starts only on the exact cycle, so a skipped cycle would miss them;
+        // event 2 starts on its cycle, or later if event 1 still held the secretary then.
         if (GameLoop.Instance.Event1Finished == false &&
             GameLoop.Instance.GameCycles >= GameLoop.Instance.Balance.Event1Start - GameLoop.Instance.Balance.SecretaryNotificationSpan)
         {
@@ -88,7 +89,11 @@ public class Secretary : MonoBehaviour
 
             GameLoop.Instance.AudioController.PlayEventMusic();
         }
-        else if (GameLoop.Instance.Event1Finished)
+        // Event 1's result holds until event 2's warning, unless event 2 came first; it is passed
+        // at least once, so its dialog shows even when event 2's warning came during event 1.
+        else if (GameLoop.Instance.Event1Finished && (!event1Reported ||
+            GameLoop.Instance.Balance.Event1Start > GameLoop.Instance.Balance.Event2Start ||
+            GameLoop.Instance.GameCycles < GameLoop.Instance.Balance.Event2Start - GameLoop.Instance.Balance.SecretaryNotificationSpan))
         {
             GameLoop.Instance.AudioController.PlayMainMusic();
 
@@ -103,6 +108,7 @@ public class Secretary : MonoBehaviour
                 Destroy(tempAudioSource);
             messageAcvtive = false;
             messageWasRead = false;
+            event1Reported = true;
             // showResults makes the result dialog appear once per event, while the music and reset
             // steps repeat on every tick afterwards.
             if (showResults == true)
@@ -121,7 +127,7 @@ public class Secretary : MonoBehaviour
             messageAcvtive = true;
             showResults = true;
             this.SetMessageAndBlink(GameLoop.Instance.ML.GetStringEx("irr_bv_start"));
-            if (GameLoop.Instance.GameCycles == GameLoop.Instance.Balance.Event2Start)
+            if (GameLoop.Instance.GameCycles >= GameLoop.Instance.Balance.Event2Start && GameLoop.Instance.LogsInstance == null)
                 GameLoop.Instance.InitiateEvent2();
 
             GameLoop.Instance.AudioController.PlayEventMusic();

@@ -25,8 +25,7 @@ public static class LevelScene
         cam.orthographicSize = 14f;
         GameLoop gameLoop = camera.AddComponent<GameLoop>();
         GameBalance gameBalance = camera.AddComponent<GameBalance>();
-        // Secretary runs event 2 (the beavers) only while event 1's warning has not begun, so the
-        // beavers and their Event2Length come first.
+        // The beavers (event 2) and their Event2Length come first, the madam (event 1) after them.
         gameBalance.Event2MinStart = 120;
         gameBalance.Event2MaxStart = 180;
         gameBalance.Event1MinStart = 400;

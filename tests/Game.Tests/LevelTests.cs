@@ -150,7 +150,7 @@ public class LevelTests
     [Fact]
     public void TheMadamDistractsUntilTalkedToFourTimes()
     {
-        Session s = LevelPlay.Level(b => { b.Cooks = 2; b.Event1MinStart = b.Event1MaxStart = 25; });
+        Session s = LevelPlay.Level(b => { b.Cooks = 2; b.Event1MinStart = b.Event1MaxStart = 25; b.Event2MinStart = b.Event2MaxStart = 70; });
         Assert.Contains("Secretary/Btn1 [button]", s.Run("wait 10", "show"));
         s.Run("click Secretary/Btn1");
         Assert.Equal(Loop.ML.GetStringEx("df_warn"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
@@ -165,6 +165,25 @@ public class LevelTests
         Assert.Equal(Loop.ML.GetStringEx("df_win"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
         s.Run("click InfoDialog/OkBtn", "wait 20");
         Assert.DoesNotContain(madam, Loop.Units);
+        // The beavers are due after she has gone: the secretary warns of them and they come.
+        s.Run("wait 20", "click Secretary/Btn1");
+        Assert.Equal(Loop.ML.GetStringEx("irr_bv_start"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
+        Assert.NotNull(Loop.IrritatingBeavers);
+
+        // Talked to three times, she leaves when her willpower runs out, and the beavers, due
+        // while she stayed, come after her result.
+        s = LevelPlay.Level(b => { b.Cooks = 2; b.Event1MinStart = b.Event1MaxStart = 25; b.Event2MinStart = b.Event2MaxStart = 30; b.DistractingFemaleLifeSpan = 20; });
+        s.Run("wait 27");
+        madam = LevelPlay.Unit("Female_");
+        for (int i = 0; i < 3; i++)
+            s.Run("tap " + madam.SpriteHandler.Name, "wait 1.5", "click ConversationDialog/OkBtn", "wait 1");
+        s.Run("wait 25");
+        Assert.True(Loop.Event1Finished);
+        Assert.False(Loop.DistractingFemaleSuccess);
+        Assert.Equal(Loop.ML.GetStringEx("df_lose"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
+        s.Run("click InfoDialog/OkBtn", "wait 2", "click Secretary/Btn1");
+        Assert.Equal(Loop.ML.GetStringEx("irr_bv_start"), LevelPlay.Ui<TMPro.TMP_Text>("InfoDialog/message").text);
+        Assert.NotNull(Loop.IrritatingBeavers);
     }
 
     [Fact]
