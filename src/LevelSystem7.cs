@@ -117,13 +117,13 @@ public class LevelSystem7 : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the left particle system for a right-to-left swipe. It reads the direction again when
-    /// turning the particles off, so a direction flip during the 2-second wait turns off the other
-    /// system.
+    /// Uses the left particle system for a right-to-left swipe. The direction is kept from the
+    /// start, so a direction flip during the 2-second wait still turns off the same system.
     /// </summary>
     IEnumerator emitSnowParticles()
     {
-        if(!swipeController.LeftToRight)
+        bool leftToRight = swipeController.LeftToRight;
+        if(!leftToRight)
         {
             SnowParticleSystemL.gameObject.SetActive(true);
         }
@@ -134,7 +134,7 @@ public class LevelSystem7 : MonoBehaviour
 
         yield return waitForSeconds_2;
 
-        if (!swipeController.LeftToRight)
+        if (!leftToRight)
         {
             SnowParticleSystemL.gameObject.SetActive(false);
         }

@@ -154,6 +154,9 @@ public class QuestLevelTests
 
         Assert.True(GameLoop.Instance.Storage.CanBeAccessed);
         Assert.Equal("Storage2", level.StorageBuilding.GetComponent<SpriteRenderer>().sprite.name);
+        // Each swipe's snow stops after 2 seconds, though the direction turned meanwhile.
+        Assert.False(level.SnowParticleSystemL.gameObject.activeSelf);
+        Assert.False(level.SnowParticleSystemR.gameObject.activeSelf);
     }
 
     [Fact]
