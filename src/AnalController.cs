@@ -99,7 +99,7 @@ public class AnalController : MonoBehaviour
 
     /// <summary>
     /// Sums used count times price for each premium action. A count that rose during the level
-    /// gives a negative term. PerformanceX3 and BusinessTrip are not included.
+    /// gives a negative term.
     /// </summary>
     int PriceOfSpentPremiumActions()
     {
@@ -109,6 +109,8 @@ public class AnalController : MonoBehaviour
         spentCookies += (initStimulantsCount - GameLoop.Instance.ActionsUIController.EffectsController.StimulantsQuantityInt) * GameProgress.Instance.Data.PremiumActions.GetActionPrice(GameProgress.PremiumActionsListing.Stimulants);
         spentCookies += (initRewardCount - GameLoop.Instance.ActionsUIController.EffectsController.RewardQuantityInt) * GameProgress.Instance.Data.PremiumActions.GetActionPrice(GameProgress.PremiumActionsListing.Reward);
         spentCookies += (initKickCount - GameLoop.Instance.ActionsUIController.EffectsController.KickQuantityInt) * GameProgress.Instance.Data.PremiumActions.GetActionPrice(GameProgress.PremiumActionsListing.Kick);
+        spentCookies += (initPerformance3xCount - GameLoop.Instance.ActionsUIController.EffectsController.PerformanceX3QuantityInt) * GameProgress.Instance.Data.PremiumActions.GetActionPrice(GameProgress.PremiumActionsListing.PerformanceX3);
+        spentCookies += (initBusinessTripCount - GameProgress.Instance.Data.PremiumActions.GetActionAmount(GameProgress.PremiumActionsListing.BusinessTrip)) * GameProgress.Instance.Data.PremiumActions.GetActionPrice(GameProgress.PremiumActionsListing.BusinessTrip);
         return spentCookies;
     }
 

@@ -476,7 +476,9 @@ public class EffectsController : MonoBehaviour
                     GameLoop.Instance.OutForBlood = true;
 
                     // The cancel is looked up by method name as a string, so renaming
-                    // CancelVampirism silently stops the timeout from clearing the armed state.
+                    // CancelVampirism silently stops the timeout from clearing the armed state. A
+                    // timeout still pending from an earlier arming is dropped first.
+                    CancelInvoke("CancelVampirism");
                     Invoke("CancelVampirism", GameLoop.Instance.Balance.VampirismActionTime);
                     // A hand is spawned on every other unit to mark it as a possible victim. Each
                     // hand destroys itself after VampirismActionTime, the same delay as the

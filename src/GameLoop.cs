@@ -1145,7 +1145,7 @@ public class GameLoop : MonoBehaviour
         if (speedUp)
             Time.timeScale = 5f;
         else
-            Time.timeScale = 1f;
+            Time.timeScale = Balance.GameSpeed;
     }
 
     public void SpeedUp3(bool speedUp)
@@ -1153,7 +1153,7 @@ public class GameLoop : MonoBehaviour
         if (speedUp)
             Time.timeScale = 3f;
         else
-            Time.timeScale = 1f;
+            Time.timeScale = Balance.GameSpeed;
     }
 
     public void SpeedUp(bool speedUp)
@@ -1161,7 +1161,7 @@ public class GameLoop : MonoBehaviour
         if (speedUp)
             Time.timeScale = 2f;
         else
-            Time.timeScale = 1f;
+            Time.timeScale = Balance.GameSpeed;
     }
 
     private IEnumerator resume;

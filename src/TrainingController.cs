@@ -155,12 +155,9 @@ public class TrainingController : MonoBehaviour
         {
             BuilderImage.sprite = BuilderGray;
             BuilderButton.interactable = false;
-            // The overlay marks the quest lock only. A row that is gray just because it is full
-            // leaves the overlay untouched.
-            if (!GameLoop.Instance.QuestPassed)
-            {
-                BuilderDisabled.SetActive(true);
-            }
+            // The overlay marks the quest lock only, so a row that is gray just because it is full
+            // hides it.
+            BuilderDisabled.SetActive(!GameLoop.Instance.QuestPassed);
         }
         else
         {
