@@ -113,8 +113,7 @@ public class EducationalSystem2 : MonoBehaviour
         yield return waitForSeconds_2;
 
         // This guarantees at least one Thunder charge so the premium step later can be completed.
-        // It is skipped when there is no progress data, and the later step then reads that data
-        // without this check.
+        // It is skipped when there is no progress data, and the later step then lets the wait pass.
         if (GameProgress.Instance.Data != null && GameProgress.Instance.Data.PremiumActions.GetActionAmount(GameProgress.PremiumActionsListing.Thunder) == 0) {
             GameProgress.Instance.Data.PremiumActions.AddActionAmount(GameProgress.PremiumActionsListing.Thunder, 1);
             GameLoop.Instance.ActionsUIController.EffectsController.UpdateThunderBtn();
@@ -555,13 +554,14 @@ public class EducationalSystem2 : MonoBehaviour
 
         ShowArrowAt(GameLoop.Instance.ActionsUIController.EffectsController.ThunderBtn.transform.position);
 
-        // The current count is kept so that using Thunder shows up as a change.
-        var thunderQuantity = GameProgress.Instance.Data.PremiumActions.GetActionAmount(GameProgress.PremiumActionsListing.Thunder);
+        // The current count is kept so that using Thunder shows up as a change. Without progress
+        // data there is no count, and the step passes at once.
+        var thunderQuantity = GameProgress.Instance.Data != null ? GameProgress.Instance.Data.PremiumActions.GetActionAmount(GameProgress.PremiumActionsListing.Thunder) : 0;
         var updatedThunderQuantity = thunderQuantity;
 
         // Any change in the count ends the wait, so a purchase that raises the count would pass as
         // well.
-        while (updatedThunderQuantity == thunderQuantity)
+        while (GameProgress.Instance.Data != null && updatedThunderQuantity == thunderQuantity)
         {
             updatedThunderQuantity = GameProgress.Instance.Data.PremiumActions.GetActionAmount(GameProgress.PremiumActionsListing.Thunder);
 

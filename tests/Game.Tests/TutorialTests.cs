@@ -80,6 +80,17 @@ public class TutorialTests
     }
 
     [Fact]
+    public void Tutorial2WithoutASaveLetsTheThunderStepPass()
+    {
+        Session s = new Session("3");
+        string shop = Loop.ML.GetStringEx("EducationalLevel2_Secretary8");
+        Follow(s, () => Loop.InfoDialog.gameObject.activeSelf && Loop.InfoDialog.message.text == shop,
+            () => Loop.Units.FirstOrDefault(u => u.Stars <= 3 && u.Fury == 0));
+        Assert.Null(GameProgress.Instance.Data);
+        Assert.True(Loop.UnitsCanBeSelected);
+    }
+
+    [Fact]
     public void Tutorial3ChiefsFoodQuestOpensTheEndAndATapFreesTheUfosPenguin()
     {
         Session s = LevelPlay.Start("8");
