@@ -14,11 +14,11 @@ public class TempGUI : MonoBehaviour
     private Employee employee;
 
     /// <summary>
-    /// Window sizes are centred on the screen size read when the component is created.
+    /// Window sizes are centred on the screen size read when the component starts.
     /// </summary>
-    private Rect upgradeWindowRect = new Rect((Screen.width - 196) / 2, (Screen.height - 266) / 2, 196, 266);
-    private Rect educateWindowRect = new Rect((Screen.width - 250) / 2, (Screen.height - 162) / 2, 250, 162);
-    private Rect addWindowRect = new Rect((Screen.width - 196) / 2, (Screen.height - 231) / 2, 196, 231);
+    private Rect upgradeWindowRect;
+    private Rect educateWindowRect;
+    private Rect addWindowRect;
 
     /// <summary>
     /// One-element buffer that ML.GetString fills; it is reused for each label, so read it right
@@ -28,6 +28,9 @@ public class TempGUI : MonoBehaviour
 
     private void Start()
     {
+        upgradeWindowRect = new Rect((Screen.width - 196) / 2, (Screen.height - 266) / 2, 196, 266);
+        educateWindowRect = new Rect((Screen.width - 250) / 2, (Screen.height - 162) / 2, 250, 162);
+        addWindowRect = new Rect((Screen.width - 196) / 2, (Screen.height - 231) / 2, 196, 231);
         pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
         scale = new Vector2(PlatformSpecific.GUIScale, PlatformSpecific.GUIScale);
     }
