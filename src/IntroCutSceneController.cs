@@ -99,7 +99,7 @@ public class IntroCutSceneController : MonoBehaviour {
         cutScene.Enqueue(new ShowCutSceneObject(SceneObjects[9], mLang.GetStringEx("CutSceneIntro_sc4d1"), 5));
         cutScene.Enqueue(new HideCutSceneObject(SceneObjects[8], 0));
         cutScene.Enqueue(new HideCutSceneObject(SceneObjects[9], 0));
-        cutScene.Enqueue(new HideCutSceneObject(SceneObjects[10], 0));
+        cutScene.Enqueue(new ShowCutSceneObject(SceneObjects[10], mLang.GetStringEx(""), 1f));
 
 
         // Zero delays show these four lines in the same frame sequence. Only the last one holds

@@ -26,8 +26,7 @@ public static class MenuScenes
             // Frames 1, 5, 8, 10 and 15 are pictures; the others carry a caption.
             if (i != 1 && i != 5 && i != 8 && i != 10 && i != 15)
                 Ui<TextMeshProUGUI>("Text", frame);
-            // Frame 10 is only ever hidden, so it is on screen from the start.
-            frame.SetActive(i == 10);
+            frame.SetActive(false);
             intro.SceneObjects[i] = frame;
         }
         Button("Next", canvas, intro.Next);

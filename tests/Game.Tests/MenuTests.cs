@@ -214,6 +214,10 @@ public class MenuTests : IDisposable
     {
         Session session = new Session("0");
         Assert.Contains("SceneObject0/Text = ", session.Run("wait 1", "show"));
+        Assert.False(Shown("SceneObject10"));
+        // The fifth scene's lines play over its backdrop.
+        Assert.Contains("SceneObject11/Text = ", session.Run("wait 34", "show"));
+        Assert.True(Shown("SceneObject10"));
         session.Run("click End");
         Assert.Equal(1, ActiveScene);
         Assert.True(Progress.Load(false));
