@@ -21,12 +21,14 @@ public class StarsController : MonoBehaviour
         for (int i = Stars.Length - 1; i >= 0; i--)
         {
             order.Add(i);
+            Stars[i].SetActive(false);
         }
 
         shuffle(order);
 
         // First star after 2 s, then one per second; the repeat cancels itself once every index is
-        // used.
+        // used, and a repeat left from an earlier show is cancelled here.
+        CancelInvoke("EnableStars");
         InvokeRepeating("EnableStars", 2f, 1f);
     }
 

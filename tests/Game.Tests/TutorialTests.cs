@@ -47,6 +47,18 @@ public class TutorialTests
         Assert.Equal(new[] { "Builder", "IceHandler", "IceDealer" }, Loop.Units.Select(u => u.GetType().Name));
         Follow(s, () => !Loop.UnitsCanBeSelected);
         Assert.Equal(Loop.ML.GetStringEx("EducationalLevel1_Secretary21"), Loop.InfoDialog.message.text);
+        // Each time the victory stars are shown, they appear one a second after two seconds.
+        Follow(s, () => Loop.Stars.activeSelf);
+        Func<int> stars = () => Loop.Stars.GetComponent<StarsController>().Stars.Count(o => o.activeSelf);
+        Loop.Stars.SetActive(false);
+        Loop.Stars.SetActive(true);
+        s.Run("wait 2.5");
+        Assert.Equal(1, stars());
+        s.Run("wait 2");
+        Assert.Equal(3, stars());
+        Loop.Stars.SetActive(false);
+        Loop.Stars.SetActive(true);
+        Assert.Equal(0, stars());
         Follow(s, () => Scene == 5);
         Assert.Equal(3, GameProgress.Instance.Data.GetLevelData(0).Completion);
         Assert.True(GameProgress.Instance.Data.GetLevelData(1).Unlocked);
