@@ -170,11 +170,10 @@ public class TeacherController : MonoBehaviour
                         }
                     }
                 }
-
-                // Reset only on a release away from UI, so press time from a release over UI
-                // carries into the next tap.
-                pressTime = 0;
             }
+
+            // Every release ends the press, over UI or not, so the next tap starts from zero.
+            pressTime = 0;
         }
 
 
