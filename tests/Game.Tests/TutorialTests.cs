@@ -47,6 +47,18 @@ public class TutorialTests
         Assert.Equal(new[] { "Builder", "IceHandler", "IceDealer" }, Loop.Units.Select(u => u.GetType().Name));
         Follow(s, () => !Loop.UnitsCanBeSelected);
         Assert.Equal(Loop.ML.GetStringEx("EducationalLevel1_Secretary21"), Loop.InfoDialog.message.text);
+        // Each time the victory stars are shown, they appear one a second after two seconds.
+        Follow(s, () => Loop.Stars.activeSelf);
+        Func<int> stars = () => Loop.Stars.GetComponent<StarsController>().Stars.Count(o => o.activeSelf);
+        Loop.Stars.SetActive(false);
+        Loop.Stars.SetActive(true);
+        s.Run("wait 2.5");
+        Assert.Equal(1, stars());
+        s.Run("wait 2");
+        Assert.Equal(3, stars());
+        Loop.Stars.SetActive(false);
+        Loop.Stars.SetActive(true);
+        Assert.Equal(0, stars());
         Follow(s, () => Scene == 5);
         Assert.Equal(3, GameProgress.Instance.Data.GetLevelData(0).Completion);
         Assert.True(GameProgress.Instance.Data.GetLevelData(1).Unlocked);
@@ -77,6 +89,17 @@ public class TutorialTests
         Assert.NotNull(PlayerCommands.Find("Arrow"));
         s.Run("click ShopButton");
         Assert.Null(PlayerCommands.Find("Arrow"));
+    }
+
+    [Fact]
+    public void Tutorial2WithoutASaveLetsTheThunderStepPass()
+    {
+        Session s = new Session("3");
+        string shop = Loop.ML.GetStringEx("EducationalLevel2_Secretary8");
+        Follow(s, () => Loop.InfoDialog.gameObject.activeSelf && Loop.InfoDialog.message.text == shop,
+            () => Loop.Units.FirstOrDefault(u => u.Stars <= 3 && u.Fury == 0));
+        Assert.Null(GameProgress.Instance.Data);
+        Assert.True(Loop.UnitsCanBeSelected);
     }
 
     [Fact]
