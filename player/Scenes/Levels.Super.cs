@@ -166,7 +166,10 @@ public static partial class Levels
         SphereCollider area = walrus.AddComponent<SphereCollider>();
         area.isTrigger = true;
         area.radius = 4f;
-        walrus.AddComponent<SuperWalrusController>().Timer = Ui<Text>("Timer", walrus);
+        SuperWalrusController controller = walrus.AddComponent<SuperWalrusController>();
+        controller.Timer = Ui<Text>("Timer", walrus);
+        // Its timer counts down from 30.
+        controller.WalrusLifeSpan = 30f;
         return EngineHost.Prefab(walrus);
     }
 }

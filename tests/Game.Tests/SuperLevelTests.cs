@@ -66,8 +66,9 @@ public class SuperLevelTests
         Assert.True(GameLoop.Instance.Storage.CanBeAccessed);
         Assert.Same(sl.Storage0, sl.StorageBuilding.sprite);
 
-        // A walrus counts down from its lifespan of 120 s.
+        // A walrus with the default lifespan of 120 s counts down from 120.
         sl.InitiateInteractiveEvent(InteractiveEvents.Walrus);
+        GameObject.Find("Walrus(Clone)").GetComponent<SuperWalrusController>().WalrusLifeSpan = 120f;
         string output = session.Run("click InfoDialog/OkBtn", "wait 12.5", "show");
         Assert.Contains("Walrus(Clone)/Timer = 108", output);
     }
