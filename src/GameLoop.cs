@@ -448,7 +448,7 @@ public class GameLoop : MonoBehaviour
                 if (site.Positions[j] != null)
                 {
                     if (site.Positions[j].Occupied)
-                        Gizmos.color = new Color(1f, 0f, 0f, 1f);
+                        Gizmos.color = Color.red;
                     else
                         Gizmos.color = Color.yellow;
 
@@ -540,7 +540,7 @@ public class GameLoop : MonoBehaviour
         // The ad offer is shown only when exactly 61 cycles remain, so it appears once per
         // extension window and only if an ad has already loaded.
         if (!RewardedVideoShown && GameCycles == Balance.MaxGameCycles - 61 &&
-            AppodealAds.Unity.Api.Appodeal.isLoaded(128))
+            AppodealAds.Unity.Api.Appodeal.isLoaded(AppodealAds.Unity.Api.Appodeal.REWARDED_VIDEO))
         {
             YesNoDialog.Show(Characters.Secretary, ML.GetStringEx("Common_SECRETARY"),
                 ML.GetStringEx("Common_ShowRewarded"),
@@ -671,7 +671,7 @@ public class GameLoop : MonoBehaviour
         
         for (int i = cookies - 1; i >= 0; i--)
         {
-            GameObject cookie = Instantiate(CookieCanvas) as GameObject;
+            GameObject cookie = Instantiate(CookieCanvas);
             CookieController cookieController = cookie.GetComponent<CookieController>();
 
             cookieController.LifeSpan = primaryLifeSpan;
