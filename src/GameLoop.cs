@@ -1052,16 +1052,16 @@ public class GameLoop : MonoBehaviour
 
     public int CountGenericUnits()
     {
-        int p = 0;
+        int count = 0;
         int i = Units.Count;
 
         while (i-- > 0)
         {
             if (!(Units[i] is DistractingFemale) && !(Units[i] is NervousKing))
-                p++;
+                count++;
         }
 
-        return p;
+        return count;
     }
 
     public Employee GetSelectedEmployee()
