@@ -91,25 +91,25 @@ public class GameProgress
 		// Example: thumbnail 3 with completion 2 gives "GM_levelLine_L3S2"; locked levels and
 		// names with no sprite fall back to the grey line.
 		string format = "GM_levelLine_L{0}S{1}";
-		string text = "GM_levelLine_gr";
-		string text2 = string.Empty;
+		string greyLineName = "GM_levelLine_gr";
+		string spriteName = string.Empty;
 		Sprite sprite = null;
-		GameObject gameObject = levelObj[i].transform.Find("Image").gameObject;
+		GameObject imageObj = levelObj[i].transform.Find("Image").gameObject;
 		UnityEngine.UI.Image image = null;
-		if (gameObject != null)
+		if (imageObj != null)
 		{
-			image = gameObject.GetComponent<UnityEngine.UI.Image>();
+			image = imageObj.GetComponent<UnityEngine.UI.Image>();
 		}
 		if (image != null)
 		{
 			if (tempLevelData.Unlocked)
 			{
-				text2 = string.Format(format, tempLevelData.BuildingThumbnailID, tempLevelData.Completion);
-				sprite = LevelImages.Instance.GetImageByName(text2);
+				spriteName = string.Format(format, tempLevelData.BuildingThumbnailID, tempLevelData.Completion);
+				sprite = LevelImages.Instance.GetImageByName(spriteName);
 			}
 			else
 			{
-				sprite = LevelImages.Instance.GetImageByName(text);
+				sprite = LevelImages.Instance.GetImageByName(greyLineName);
 			}
 			if (sprite != null)
 			{
@@ -117,7 +117,7 @@ public class GameProgress
 			}
 			else
 			{
-				sprite = LevelImages.Instance.GetImageByName(text);
+				sprite = LevelImages.Instance.GetImageByName(greyLineName);
 				image.sprite = sprite;
 			}
 		}
