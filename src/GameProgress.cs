@@ -190,13 +190,13 @@ public class GameProgress
                             if (!levelObj[i].Equals(continueObj))
                             {
                                 tempLevelData = Data.GetLevelData(i);
-                                UnityEngine.UI.Button componentInChildren = levelObj[i].GetComponentInChildren<UnityEngine.UI.Button>();
-                                if (componentInChildren != null)
+                                UnityEngine.UI.Button levelButton = levelObj[i].GetComponentInChildren<UnityEngine.UI.Button>();
+                                if (levelButton != null)
                                 {
-                                    componentInChildren.interactable = tempLevelData.Unlocked;
+                                    levelButton.interactable = tempLevelData.Unlocked;
                                     if (tempLevelData.Unlocked)
                                     {
-                                        SetLevelButtonOnClickListener(componentInChildren, tempLevelData.ID);
+                                        SetLevelButtonOnClickListener(levelButton, tempLevelData.ID);
                                     }
                                 }
                                 UpdateLevelObjSprite(i, tempLevelData, false);
@@ -208,19 +208,19 @@ public class GameProgress
                                 // some completion, and its click then loads level ID 7.
                                 if (tempLevelData != null && tempLevelData.Completion > 0)
                                 {
-                                    UnityEngine.UI.Text componentInChildren2 = levelObj[i].GetComponentInChildren<UnityEngine.UI.Text>();
-                                    if (componentInChildren2 != null)
+                                    UnityEngine.UI.Text continueLabel = levelObj[i].GetComponentInChildren<UnityEngine.UI.Text>();
+                                    if (continueLabel != null)
                                     {
-                                        componentInChildren2.text = "...";
+                                        continueLabel.text = "...";
                                     }
-                                    Transform transform2 = levelObj[i].transform.GetChild(0);
-                                    if (transform2 != null)
+                                    Transform firstChild = levelObj[i].transform.GetChild(0);
+                                    if (firstChild != null)
                                     {
-                                        transform2.gameObject.SetActive(false);
+                                        firstChild.gameObject.SetActive(false);
                                     }
-                                    UnityEngine.UI.Button componentInChildren3 = levelObj[i].GetComponentInChildren<UnityEngine.UI.Button>();
-                                    componentInChildren3.onClick.RemoveAllListeners();
-                                    componentInChildren3.onClick.AddListener(delegate()
+                                    UnityEngine.UI.Button continueButton = levelObj[i].GetComponentInChildren<UnityEngine.UI.Button>();
+                                    continueButton.onClick.RemoveAllListeners();
+                                    continueButton.onClick.AddListener(delegate()
                                     {
                                         LevelDataLoader.Instance.LoadLevelByID(7);
                                     });
