@@ -516,11 +516,11 @@ public class GameProgress
 
 		public void SetLevelData(GameLevels gameLevel, int completion, bool overrideCompletion = false, int placement = -2)
 		{
-			int num = (int)gameLevel;
+			int levelID = (int)gameLevel;
 			for (int i = 0; i < this.levelCount; i++)
 			{
 
-                if (this.level[i].ID == num)
+                if (this.level[i].ID == levelID)
 				{
 					// CurrentCompletion always takes the latest result, while Completion only
 					// rises unless overrideCompletion is set. Example: stored 2, new 1 without
@@ -555,10 +555,10 @@ public class GameProgress
 
 		public GameProgress.LevelData GetLevelDataByGameLevel(GameLevels gameLevel)
 		{
-			int num = (int)gameLevel;
+			int levelID = (int)gameLevel;
 			for (int i = 0; i < this.levelCount; i++)
 			{
-				if (this.level[i].ID == num)
+				if (this.level[i].ID == levelID)
 				{
 					return this.level[i];
 				}
