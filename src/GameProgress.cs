@@ -165,8 +165,8 @@ public class GameProgress
                         15,
                         16
                     };
-                    DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
-                    ICryptoTransform transform = dESCryptoServiceProvider.CreateDecryptor(key, iv);
+                    DESCryptoServiceProvider desProvider = new DESCryptoServiceProvider();
+                    ICryptoTransform transform = desProvider.CreateDecryptor(key, iv);
                     using (CryptoStream serializationStream = new CryptoStream(fileStream, transform, CryptoStreamMode.Read))
                     {
                         // A type outside the binder's list throws here, and the catch below turns
@@ -307,8 +307,8 @@ public class GameProgress
 					15,
 					16
 				};
-                DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
-                ICryptoTransform transform = dESCryptoServiceProvider.CreateEncryptor(key, iv);
+                DESCryptoServiceProvider desProvider = new DESCryptoServiceProvider();
+                ICryptoTransform transform = desProvider.CreateEncryptor(key, iv);
                 using (CryptoStream serializationStream = new CryptoStream(fileStream, transform, CryptoStreamMode.Write))
                 {
                     binaryFormatter.Serialize(serializationStream, Data);
