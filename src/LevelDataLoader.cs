@@ -98,15 +98,15 @@ public class LevelDataLoader : MonoBehaviour {
         // Matching is by level ID, not by position in the list. Each sprite array needs at least 3
         // entries.
         for (int i = 0; i < GameProgress.Instance.Data.LevelCount; i++) {
-            GameProgress.LevelData temp;
-            temp = GameProgress.Instance.Data.GetLevelData(i);
-            if (temp.ID == 2) {
-                if (temp.Completion <= 0) {
+            GameProgress.LevelData levelData;
+            levelData = GameProgress.Instance.Data.GetLevelData(i);
+            if (levelData.ID == 2) {
+                if (levelData.Completion <= 0) {
                     imgRescue.enabled = false;
                 }
                 else {
                     imgRescue.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgRescue.sprite = SpriteRescue[0];
                             break;
@@ -122,13 +122,13 @@ public class LevelDataLoader : MonoBehaviour {
                     }
                 }
                 
-            } else if (temp.ID == 3) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 3) {
+                if (levelData.Completion <= 0) {
                     imgNavigationTower.enabled = false;
                 }
                 else {
                     imgNavigationTower.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgNavigationTower.sprite = SpriteNavigationTower[0];
                             break;
@@ -143,13 +143,13 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 8) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 8) {
+                if (levelData.Completion <= 0) {
                     imgBuffet.enabled = false;
                 }
                 else {
                     imgBuffet.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgBuffet.sprite = SpriteBuffet[0];
                             break;
@@ -164,13 +164,13 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 9) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 9) {
+                if (levelData.Completion <= 0) {
                     imgHospital.enabled = false;
                 }
                 else {
                     imgHospital.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgHospital.sprite = SpriteHospital[0];
                             break;
@@ -185,13 +185,13 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 4) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 4) {
+                if (levelData.Completion <= 0) {
                     imgPowerStation.enabled = false;
                 }
                 else {
                     imgPowerStation.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgPowerStation.sprite = SpritePowerStation[0];
                             break;
@@ -206,13 +206,13 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 10) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 10) {
+                if (levelData.Completion <= 0) {
                     imgHousing.enabled = false;
                 }
                 else {
                     imgHousing.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgHousing.sprite = SpriteHousing[0];
                             break;
@@ -227,8 +227,8 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 12) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 12) {
+                if (levelData.Completion <= 0) {
                     imgPropeller.enabled = false;
                 }
                 else {
@@ -236,7 +236,7 @@ public class LevelDataLoader : MonoBehaviour {
                     // moveScrollSnap, which advances one screen every 0.5 s.
                     placesToMove++;
                     imgPropeller.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgPropeller.sprite = SpritePropeller[0];
                             break;
@@ -251,14 +251,14 @@ public class LevelDataLoader : MonoBehaviour {
                             break;
                     }
                 }
-            } else if (temp.ID == 13) {
-                if (temp.Completion <= 0) {
+            } else if (levelData.ID == 13) {
+                if (levelData.Completion <= 0) {
                     imgPalace.enabled = false;
                 }
                 else {
                     placesToMove++;
                     imgPalace.enabled = true;
-                    switch (temp.Completion) {
+                    switch (levelData.Completion) {
                         case 1:
                             imgPalace.sprite = SpritePalace[0];
                             break;
