@@ -450,7 +450,7 @@ public class SuperLevelController : MonoBehaviour {
     /// </summary>
     private int calculateTimeBonus(int resourceRequirement, CargoTypes cargoType) {
         // Whole minutes since level load; the integer division drops the seconds.
-        int iE1 = (int)Time.timeSinceLevelLoad / 60;
+        int minutes = (int)Time.timeSinceLevelLoad / 60;
 
         int bonusFactor;
         if (cargoType == CargoTypes.Fish || cargoType == CargoTypes.Ice || cargoType == CargoTypes.Meteorites) {
@@ -463,8 +463,8 @@ public class SuperLevelController : MonoBehaviour {
         // resourceRequirement / 100 is integer division done before the float math. Example: 300
         // Fish, workForceFactor 5, Profit 1. Minute 0: 3*5/1*3 = 45. Minute 2: 15/1.5*(1+2/3) =
         // 16.67, returned as 16.
-        float bonus = resourceRequirement / 100 * bonusFactor * workForceFactor * Profit / (1.0f + DifficultyPerTime * iE1)
-            * (1.0f + StartupBonusFactor / (1 + iE1));
+        float bonus = resourceRequirement / 100 * bonusFactor * workForceFactor * Profit / (1.0f + DifficultyPerTime * minutes)
+            * (1.0f + StartupBonusFactor / (1 + minutes));
 
         return (int)bonus;
     }
@@ -473,10 +473,10 @@ public class SuperLevelController : MonoBehaviour {
     /// Formats seconds as "+m:ss", so 75 gives "+1:15".
     /// </summary>
     private string getTimeBonusText(int seconds) {
-        int iMin = seconds / 60;
-        seconds -= iMin * 60;
+        int minutes = seconds / 60;
+        seconds -= minutes * 60;
 
-        return "+" + iMin + ":" + seconds.ToString("D2");
+        return "+" + minutes + ":" + seconds.ToString("D2");
     }
 
     public void InitiateInteractiveEvent(InteractiveEvents eventType) {
@@ -496,11 +496,11 @@ public class SuperLevelController : MonoBehaviour {
                     //
                     // add a madam ...
                     //
-                    DistractingFemale f = (DistractingFemale)GameLoop.Instance.UpgradeSystem.AddUnit(typeof(DistractingFemale),
+                    DistractingFemale madam = (DistractingFemale)GameLoop.Instance.UpgradeSystem.AddUnit(typeof(DistractingFemale),
                         Destinations.Entrance.position);
 
-                    f.WillPower = 30;
-                    f.Iterations = 2;
+                    madam.WillPower = 30;
+                    madam.Iterations = 2;
                 }
 
                 GameLoop.Instance.InfoDialog.Show(
@@ -512,11 +512,11 @@ public class SuperLevelController : MonoBehaviour {
             case InteractiveEvents.Walrus: {
                 // The index picks both the spawn point and the harassment target, so WalrusPoint
                 // order must match the walrus controller's targets.
-                int iR = Random.Range(0, 5);
+                int pointIndex = Random.Range(0, 5);
 
-                walrus = Instantiate(Walrus, WalrusPoint[iR]);
+                walrus = Instantiate(Walrus, WalrusPoint[pointIndex]);
                 var controller = walrus.GetComponent<SuperWalrusController>();
-                controller.DetermineHarassmentTargetByIndex(iR);
+                controller.DetermineHarassmentTargetByIndex(pointIndex);
 
                 GameLoop.Instance.InfoDialog.Show(GameLoop.Instance.ML.GetStringEx("Common_SECRETARY"),
                    GameLoop.Instance.ML.GetStringEx("SL_Walrus_1"), GameLoop.Instance.ML.GetStringEx("Common_OK"), true, null
@@ -529,12 +529,12 @@ public class SuperLevelController : MonoBehaviour {
                     //
                     // add a king ...
                     //
-                    NervousKing f = (NervousKing)GameLoop.Instance.UpgradeSystem.AddUnit(typeof(NervousKing),
+                    NervousKing king = (NervousKing)GameLoop.Instance.UpgradeSystem.AddUnit(typeof(NervousKing),
                         Destinations.Entrance.position);
 
-                    f.WillPower = 30;
-                    f.Iterations = 1;
-                    Instantiate(RoyalParticles, f.SpriteHandler.UnitObj.transform);
+                    king.WillPower = 30;
+                    king.Iterations = 1;
+                    Instantiate(RoyalParticles, king.SpriteHandler.UnitObj.transform);
                 }
 
                 GameLoop.Instance.InfoDialog.Show(GameLoop.Instance.ML.GetStringEx("Common_SECRETARY"),
