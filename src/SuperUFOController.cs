@@ -75,11 +75,11 @@ public class SuperUFOController : MonoBehaviour
         UnitObj = gameObject;
         // Tap targets for the raycasts below: a sphere on the body and a box shifted 3.3 along
         // local Z.
-        SphereCollider unitCollider = UnitObj.AddComponent<SphereCollider>();
-        unitCollider.radius = 2f;
-        BoxCollider unitCollider2 = UnitObj.AddComponent<BoxCollider>();
-        unitCollider2.center = new Vector3(0f, 0f, 3.3f);
-        unitCollider2.size = new Vector3(7f, 1f, 3f);
+        SphereCollider sphereCollider = UnitObj.AddComponent<SphereCollider>();
+        sphereCollider.radius = 2f;
+        BoxCollider boxCollider = UnitObj.AddComponent<BoxCollider>();
+        boxCollider.center = new Vector3(0f, 0f, 3.3f);
+        boxCollider.size = new Vector3(7f, 1f, 3f);
 
         NavMeshAgent = GetComponent<NavMeshAgent>();
         NavMeshAgent.speed = Speed;
@@ -93,9 +93,9 @@ public class SuperUFOController : MonoBehaviour
         UFOAnimator.SetTrigger("fly");
 
         //sound
-        AudioClip boardingClip = GameLoop.Instance.AudioController.UFOFly != null && GameLoop.Instance.AudioController.UFOFly.Length > 0 ? GameLoop.Instance.AudioController.UFOFly[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOFly.Length)] : GameLoop.Instance.AudioController.UIClick;
+        AudioClip flyClip = GameLoop.Instance.AudioController.UFOFly != null && GameLoop.Instance.AudioController.UFOFly.Length > 0 ? GameLoop.Instance.AudioController.UFOFly[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOFly.Length)] : GameLoop.Instance.AudioController.UIClick;
         // The clip falls back to UIClick when UFOFly is null or empty.
-        audioSource.clip = boardingClip;
+        audioSource.clip = flyClip;
         audioSource.Play();
     }
 
@@ -212,8 +212,8 @@ public class SuperUFOController : MonoBehaviour
 
                             //анимациу и звук полета
                             UFOAnimator.SetTrigger("fly");
-                            AudioClip boardingClip2 = GameLoop.Instance.AudioController.UFOFly != null && GameLoop.Instance.AudioController.UFOFly.Length > 0 ? GameLoop.Instance.AudioController.UFOFly[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOFly.Length)] : GameLoop.Instance.AudioController.UIClick;
-                            audioSource.clip = boardingClip2;
+                            AudioClip flyClip = GameLoop.Instance.AudioController.UFOFly != null && GameLoop.Instance.AudioController.UFOFly.Length > 0 ? GameLoop.Instance.AudioController.UFOFly[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOFly.Length)] : GameLoop.Instance.AudioController.UIClick;
+                            audioSource.clip = flyClip;
                             audioSource.Play();
 
                             // Clears everything the hostage was doing. It heads back to its
@@ -308,8 +308,8 @@ public class SuperUFOController : MonoBehaviour
                 {
                     argressiveMode = true;
                     UFOAnimator.SetTrigger("looking");
-                    AudioClip boardingClip = GameLoop.Instance.AudioController.UFOSeek != null && GameLoop.Instance.AudioController.UFOSeek.Length > 0 ? GameLoop.Instance.AudioController.UFOSeek[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOSeek.Length)] : GameLoop.Instance.AudioController.UIClick;
-                    audioSource.clip = boardingClip;
+                    AudioClip seekClip = GameLoop.Instance.AudioController.UFOSeek != null && GameLoop.Instance.AudioController.UFOSeek.Length > 0 ? GameLoop.Instance.AudioController.UFOSeek[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOSeek.Length)] : GameLoop.Instance.AudioController.UIClick;
+                    audioSource.clip = seekClip;
                     audioSource.Play();
                 }
             }
@@ -322,14 +322,14 @@ public class SuperUFOController : MonoBehaviour
                 while (Hostage == null && !leave)
                 {
                     int unitIndex = UnityEngine.Random.Range(0, GameLoop.Instance.Units.Count);
-                    int fuckYa = 0;
+                    int furiousCount = 0;
                     int targeted = 0;
                     int i = GameLoop.Instance.Units.Count;
                     while (i-- > 0)
                     {
                         if (GameLoop.Instance.Units[i].Fury == GameLoop.Instance.Balance.MaxFury)
                         {
-                            fuckYa++;
+                            furiousCount++;
                         }
                         if (GameLoop.Instance.Units[i].IsTargeted)
                         {
@@ -337,7 +337,7 @@ public class SuperUFOController : MonoBehaviour
                         }
                     }
 
-                    if (GameLoop.Instance.Units.Count == fuckYa)
+                    if (GameLoop.Instance.Units.Count == furiousCount)
                     {
                         NavMeshAgent.SetDestination(Destinations.Entrance.position);
                         leave = true;
@@ -407,9 +407,9 @@ public class SuperUFOController : MonoBehaviour
                     Hostage.SpriteHandler.SpriteBehaviour.SetTriggerIfRequired(AnimationParameters.Kidnapping, false);
 
                     UnitStatusManager.DetermineSetAndShowStatusImage(Hostage);
-                    AudioClip boardingClip = GameLoop.Instance.AudioController.UFOTorture != null && GameLoop.Instance.AudioController.UFOTorture.Length > 0 ? GameLoop.Instance.AudioController.UFOTorture[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOTorture.Length)] : GameLoop.Instance.AudioController.UIClick;
+                    AudioClip tortureClip = GameLoop.Instance.AudioController.UFOTorture != null && GameLoop.Instance.AudioController.UFOTorture.Length > 0 ? GameLoop.Instance.AudioController.UFOTorture[UnityEngine.Random.Range(0, GameLoop.Instance.AudioController.UFOTorture.Length)] : GameLoop.Instance.AudioController.UIClick;
 
-                    audioSource.clip = boardingClip;
+                    audioSource.clip = tortureClip;
                     audioSource.Play();
                 }
             }
