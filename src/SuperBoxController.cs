@@ -33,13 +33,13 @@ public class SuperBoxController : MonoBehaviour
     {
         Vector3 position = Vector3.zero;
         bool positionCalcSuccessfull = false;
-        bool isDistanceToClosestUnitInReach = false;
+        bool isFarFromOthers = false;
         int countAttempts = 0;
         float dist;
 
         // The loop ends only when the point is on the NavMesh, away from every unit and every
         // other box, or when the attempt cap returns Vector3.zero.
-        while (position == Vector3.zero || (!positionCalcSuccessfull || !isDistanceToClosestUnitInReach))
+        while (position == Vector3.zero || (!positionCalcSuccessfull || !isFarFromOthers))
         {
             // The offset spans ±(size-4)/2 around the center, keeping a 2-unit margin; for a
             // 40-wide map, x lands in -18..18.
@@ -47,14 +47,14 @@ public class SuperBoxController : MonoBehaviour
             NavMeshHit hit;
             // Snap within 3 units to a NavMesh point on area bit 4 only (mask 16).
             positionCalcSuccessfull = NavMesh.SamplePosition(position, out hit, 3.0f, 16);
-            isDistanceToClosestUnitInReach = false;
+            isFarFromOthers = false;
 
             if (positionCalcSuccessfull)
             {
                 dist = MinDistFromUnits + 1f;
                 position = hit.position;
                 position.z += 2f; // Account for 6.3 height
-                isDistanceToClosestUnitInReach = true;
+                isFarFromOthers = true;
 
                 for (int i = GameLoop.Instance.Units.Count - 1; i >= 0; i--)
                 {
@@ -63,7 +63,7 @@ public class SuperBoxController : MonoBehaviour
                     // Does not meets minimum range - fail this calculation!
                     if (dist < MinDistFromUnits)
                     {
-                        isDistanceToClosestUnitInReach = false;
+                        isFarFromOthers = false;
                         break;
                     }
                 }
@@ -80,7 +80,7 @@ public class SuperBoxController : MonoBehaviour
                     // Does not meets minimum range - fail this calculation!
                     if (dist < MinDistFromUnits)
                     {
-                        isDistanceToClosestUnitInReach = false;
+                        isFarFromOthers = false;
                         break;
                     }
                 }
@@ -102,18 +102,18 @@ public class SuperBoxController : MonoBehaviour
     {
         spriteRenderer = GetComponent<SpriteRenderer>();
 
-        GameObject[] sbs = GameObject.FindGameObjectsWithTag("RandomBox");
+        GameObject[] boxes = GameObject.FindGameObjectsWithTag("RandomBox");
 
-        if (sbs != null && sbs.Length > 1)
+        if (boxes != null && boxes.Length > 1)
         {
             otherBoxesPositions = new List<Vector3>();
-            for (int i = sbs.Length - 1; i >= 0; i--)
+            for (int i = boxes.Length - 1; i >= 0; i--)
             {
                 // FindGameObjectsWithTag also returns this box, so it is skipped; otherwise it
                 // would always be too close to itself.
-                if(!sbs[i].Equals(this.gameObject))
+                if(!boxes[i].Equals(this.gameObject))
                 {
-                    otherBoxesPositions.Add(sbs[i].transform.position);
+                    otherBoxesPositions.Add(boxes[i].transform.position);
                 }
             }
         }
@@ -131,20 +131,20 @@ public class SuperBoxController : MonoBehaviour
 
     List<DistancedEmployee> sortEmployeesByDistance()
     {
-        List<DistancedEmployee> list = new List<DistancedEmployee>();
+        List<DistancedEmployee> distanceList = new List<DistancedEmployee>();
 
         for (int i = GameLoop.Instance.Units.Count - 1; i >= 0; i--)
         {
-            list.Add(new DistancedEmployee(GameLoop.Instance.Units[i], Vector3.Distance(GameLoop.Instance.Units[i].SpriteHandler.UnitObj.transform.position, transform.position)));
+            distanceList.Add(new DistancedEmployee(GameLoop.Instance.Units[i], Vector3.Distance(GameLoop.Instance.Units[i].SpriteHandler.UnitObj.transform.position, transform.position)));
         }
 
         // Ascending sort then reverse gives the farthest employee first, assuming
         // DistancedEmployee compares by distance; the sleep and fury effects use the first three
         // of this list.
-        list.Sort();
-        list.Reverse();
+        distanceList.Sort();
+        distanceList.Reverse();
 
-        return list;
+        return distanceList;
     }
 
     void addResource(CargoTypes cargoType, int amount)
@@ -186,11 +186,11 @@ public class SuperBoxController : MonoBehaviour
         if (chance <= 35) //0-35% chance
         {
             // Give some resource, but make it inconsistent
-            int rand = UnityEngine.Random.Range(2, 4);
+            int amountInHundreds = UnityEngine.Random.Range(2, 4);
             // Picks enum values 1 to 6, so CargoTypes must keep the six resource types at those
             // numeric values.
             CargoTypes type = (CargoTypes)UnityEngine.Random.Range(1, 7);
-            addResource(type, rand * 100);
+            addResource(type, amountInHundreds * 100);
             int index = 0;
 
             // These indices select icons in the TextMeshPro sprite asset and must match that
@@ -220,7 +220,7 @@ public class SuperBoxController : MonoBehaviour
                     break;
             }
 
-            message = "+" + rand + "    <sprite index=" + index + ">";
+            message = "+" + amountInHundreds + "    <sprite index=" + index + ">";
         }
         else if (chance > 35 && chance <= 50) // 36-50% chance
         {
