@@ -414,7 +414,7 @@ public class SuperBoxController : MonoBehaviour
                     if (hit.transform.gameObject.Equals(this.gameObject) && Time.timeScale == GameLoop.Instance.Balance.GameSpeed)
                     {
                         //OpenBox
-                        GameObject particles = Instantiate(Particles) as GameObject;
+                        GameObject particles = Instantiate(Particles);
                         particles.transform.position = this.transform.position;
                         Destroy(particles, 2f);
 
