@@ -65,11 +65,11 @@ public class SuperLevelEventsGenerator : MonoBehaviour
         // eventTime, so that cycle itself fires only through the loop above.
         if (interactiveEventsList.Length > 0 && GameLoop.Instance.GameCycles > interactiveEventsList[interactiveEventsList.Length - 1].eventTime && repeatLastEvent)
         {
-            int gt = GameLoop.Instance.GameCycles - interactiveEventsList[interactiveEventsList.Length - 1].eventTime;
+            int cyclesSinceLastEntry = GameLoop.Instance.GameCycles - interactiveEventsList[interactiveEventsList.Length - 1].eventTime;
             // This is int % float, so it fires only on exact multiples: eventTime 100 with
             // timeBetweenRepeats 20 fires at 120, 140, 160. A value of 0 gives NaN and never
             // fires.
-            if (gt % timeBetweenRepeats == 0)
+            if (cyclesSinceLastEntry % timeBetweenRepeats == 0)
             {
                 InteractiveEvents newEvent = FindLuckyEvent(interactiveEventsList[interactiveEventsList.Length - 1]);
                 print("Нарандомило " + newEvent);
