@@ -17,22 +17,22 @@ public class SLTranslateLevelComplete : MonoBehaviour
     private void TranslateUI()
     {
         ML = new MultiLang();
-        string K;
+        string language;
         // A missing language key is written as English and saved, so later screens find it set.
         if (PlayerPrefs.HasKey("language"))
         {
-            K = PlayerPrefs.GetString("language");
-            print(K);
+            language = PlayerPrefs.GetString("language");
+            print(language);
         }
         else
         {
             PlayerPrefs.SetString("language", "English");
             PlayerPrefs.Save();
             print("Ошибка, в настройках нет строки language. Переключаю на английский.");
-            K = "English";
+            language = "English";
         }
 
-        ML.SetLanguage(K);
+        ML.SetLanguage(language);
 
         SLLvlComplete.text = ML.GetStringEx("SL_lvl_complete");
         SLcount.text = ML.GetStringEx("SL_count");
