@@ -131,16 +131,16 @@ public class RandomBoxController : MonoBehaviour
         spriteRenderer = GetComponent<SpriteRenderer>();
 
         // Отлов позиции второго ящика, если он есть
-        GameObject[] backs = GameObject.FindGameObjectsWithTag("RandomBox");
+        GameObject[] boxes = GameObject.FindGameObjectsWithTag("RandomBox");
         // A box always finds itself by its own tag, so a collection is built only when at least
         // one other box exists.
-        if (backs != null && backs.Length > 1)
+        if (boxes != null && boxes.Length > 1)
         {
             otherBoxesPositions = new List<Vector3>();
 
-            for (int i = backs.Length - 1; i >= 0; i--)
-                if (!backs[i].Equals(gameObject))
-                    otherBoxesPositions.Add(backs[i].transform.position);
+            for (int i = boxes.Length - 1; i >= 0; i--)
+                if (!boxes[i].Equals(gameObject))
+                    otherBoxesPositions.Add(boxes[i].transform.position);
         }
 
         // Назначеие позиции появления ящика
@@ -294,9 +294,9 @@ public class RandomBoxController : MonoBehaviour
                 if (Physics.Raycast(ray, out hit))
                     if (hit.transform.gameObject.Equals(this.gameObject) && Time.timeScale == GameLoop.Instance.Balance.GameSpeed)
                     {
-                        GameObject part = Instantiate(Particles);
-                        part.transform.position = transform.position;
-                        Destroy(part, 2.0f);
+                        GameObject particles = Instantiate(Particles);
+                        particles.transform.position = transform.position;
+                        Destroy(particles, 2.0f);
                         spriteRenderer.sprite = BoxOpened;
                         Destroy(GetComponent<SphereCollider>());
                         StartCoroutine(destroyWithDelay());
