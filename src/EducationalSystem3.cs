@@ -78,7 +78,7 @@ public class EducationalSystem3 : MonoBehaviour
         Arrow.SetActive(false);
     }
 
-    IEnumerator level1Step1Update()
+    IEnumerator mainCoroutine()
     {
         //////////////////////////////////////////////
         // Environment Manipulation
@@ -220,7 +220,7 @@ public class EducationalSystem3 : MonoBehaviour
         primaryQuestImageColor = QuestImage.color;
         // First call after a delay of 0, then once every second.
         InvokeRepeating("updateFoodAmount", 0, 1);
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(mainCoroutine());
         // Selection is blocked until the tutorial dialogs reach the gameplay section.
         GameLoop.Instance.UnitsCanBeSelected = false;
         // Runs when the player confirms the completion dialog. It pays the chief's required food
