@@ -83,7 +83,7 @@ public class LevelSystem4 : MonoBehaviour
         Arrow.SetActive(false);
     }
 
-    IEnumerator level1Step1Update()
+    IEnumerator mainCoroutine()
     {
         chiefController.Name = GameLoop.Instance.ML.GetStringEx("Level4_TradeUnion");
         chiefController.Character = Characters.TradeUnion;
@@ -292,7 +292,7 @@ public class LevelSystem4 : MonoBehaviour
         // at once and may set the image green.
         primaryQuestImageColor = QuestImage.color;
         InvokeRepeating("updateQuestInfo", 0f, 1f);
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(mainCoroutine());
         GameLoop.Instance.UnitsCanBeSelected = false;
 
     }
