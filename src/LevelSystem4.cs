@@ -104,22 +104,22 @@ public class LevelSystem4 : MonoBehaviour
 
     // The scroll-snap arrow buttons are added only when the whole path exists, so a missing child
     // just leaves them out of the exception list.
-    Transform SSHM = GameLoop.Instance.ActionsUIController.EffectsController.transform.Find("Bonus_Effects");
-        if(SSHM != null)
+    Transform scrollSnapTransform = GameLoop.Instance.ActionsUIController.EffectsController.transform.Find("Bonus_Effects");
+        if(scrollSnapTransform != null)
         {
-            SSHM = SSHM.Find("Scroll Snap Horizontal Multiple");
-            if(SSHM != null)
+            scrollSnapTransform = scrollSnapTransform.Find("Scroll Snap Horizontal Multiple");
+            if(scrollSnapTransform != null)
             {
-                ScrollSnap SSHS = SSHM.GetComponent<ScrollSnap>();
-                if(SSHS != null)
+                ScrollSnap scrollSnap = scrollSnapTransform.GetComponent<ScrollSnap>();
+                if(scrollSnap != null)
                 {
-                    if(SSHS.prevButton != null)
+                    if(scrollSnap.prevButton != null)
                     {
-                        interactableButtons.Add(SSHS.prevButton);
+                        interactableButtons.Add(scrollSnap.prevButton);
                     }
-                    if(SSHS.nextButton != null)
+                    if(scrollSnap.nextButton != null)
                     {
-                        interactableButtons.Add(SSHS.nextButton);
+                        interactableButtons.Add(scrollSnap.nextButton);
                     }
                 }
             }
