@@ -65,7 +65,7 @@ public class LevelSystem6 : MonoBehaviour
         }
     }
 
-    IEnumerator level1Step1Update()
+    IEnumerator setUpLevel()
     {
         GameLoop.Instance.QuestPassed = true;
         yield return waitForSeconds_2;
@@ -106,7 +106,7 @@ public class LevelSystem6 : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(setUpLevel());
         StartCoroutine(dispatchRandomCubes());
         // The quest color is saved before InvokeRepeating, whose first call at time 0 may already
         // turn the image green.
