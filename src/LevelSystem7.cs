@@ -71,7 +71,7 @@ public class LevelSystem7 : MonoBehaviour
         Arrow.SetActive(false);
     }
 
-    IEnumerator level1Step1Update()
+    IEnumerator showIntro()
     {
         Vector3 cameraGoal = StorageBuilding.transform.position;
         cameraGoal += Vector3.forward;
@@ -163,7 +163,7 @@ public class LevelSystem7 : MonoBehaviour
         swipeControlAnimator = SwipeControl.GetComponent<Animator>();
         swipeControlCanvasGroup = SwipeControl.GetComponent<CanvasGroup>();
         swipesInCurrentPhase = 0;
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(showIntro());
     }
 
     void updateStorageSprite()
