@@ -32,7 +32,7 @@ public class LevelSystem8 : MonoBehaviour
         }
     }
 
-    IEnumerator level1Step1Update()
+    IEnumerator mainCoroutine()
     {
         yield return waitForSeconds_1;
 
@@ -83,7 +83,7 @@ public class LevelSystem8 : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(mainCoroutine());
         GameLoop.Instance.UnitsCanBeSelected = false;
     }
 }
