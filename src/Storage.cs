@@ -45,32 +45,32 @@ public class Storage : Site
     /// <summary>
     /// Max allowed amount of ice
     /// </summary>
-    public int MaxIce = 2147483647;
+    public int MaxIce = int.MaxValue;
 
     /// <summary>
     /// Max allowed amount of cubes
     /// </summary>
-    public int MaxIceCubes = 2147483647;
+    public int MaxIceCubes = int.MaxValue;
 
     /// <summary>
     /// Max allowed amount of fish
     /// </summary>
-    public int MaxFish = 2147483647;
+    public int MaxFish = int.MaxValue;
 
     /// <summary>
     /// Max allowed amount of startmateor
     /// </summary>
-    public int MaxMeteorites = 2147483647;
+    public int MaxMeteorites = int.MaxValue;
 
     /// <summary>
     /// Max allowed amount of cash
     /// </summary>
-    public int MaxCash = 2147483647;
+    public int MaxCash = int.MaxValue;
     
     /// <summary>
     /// Max allowed amount of food
     /// </summary>
-    public int MaxFood = 2147483647;
+    public int MaxFood = int.MaxValue;
 
     /// <summary>
     /// Storage inherits all from the Site objects
