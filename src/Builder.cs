@@ -14,10 +14,10 @@ public class Builder : Employee
         ProductCargo = CargoTypes.IceCubes;
 
         // Keeps the original agent radius so it can be restored after it is set to zero at a spot.
-        tempRad = this.SpriteHandler.NavMeshAgent.radius;
+        originalRadius = this.SpriteHandler.NavMeshAgent.radius;
     }
 
-    private float tempRad;
+    private float originalRadius;
 
     //-----------------------------------------------------------------------------------------
 
@@ -36,14 +36,14 @@ public class Builder : Employee
 
                 UnitStatusManager.DetermineSetAndShowStatusImage(this);
 
-                this.SpriteHandler.NavMeshAgent.radius = tempRad;
+                this.SpriteHandler.NavMeshAgent.radius = originalRadius;
             }
             else
                 if (Task == Tasks.Wait)
             {
                 if (!SpriteHandler.CurrentlyAt(LogicalDestinations.Storage))
                 {
-                    this.SpriteHandler.NavMeshAgent.radius = tempRad;
+                    this.SpriteHandler.NavMeshAgent.radius = originalRadius;
                     SpriteHandler.SetDestination(LogicalDestinations.Storage);
                     SpriteHandler.SpriteBehaviour.SetTriggerIfRequired(AnimationParameters.Walk, false);
 
@@ -89,7 +89,7 @@ public class Builder : Employee
                             PerformanceX3AnimationShown = false;
                         }
 
-                        this.SpriteHandler.NavMeshAgent.radius = tempRad;
+                        this.SpriteHandler.NavMeshAgent.radius = originalRadius;
 
                         UnitStatusManager.DetermineSetAndShowStatusImage(this);
 
