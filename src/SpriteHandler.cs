@@ -404,17 +404,17 @@ public class SpriteHandler
     public bool CurrentlyAt(LogicalDestinations destination)
     {
         // When LogicalDestination is None, GetTargetSite receives None; what it returns for that
-        // case decides whether s.Positions can be read here.
-        Site s = Employee.GetTargetSite(Master.LogicalDestination);
+        // case decides whether site.Positions can be read here.
+        Site site = Employee.GetTargetSite(Master.LogicalDestination);
 
         bool logicalSatisfies = Master.LogicalDestination == destination && ReachedDestination();
         bool positionSatisfies = false;
 
         // Position checks pass only while the assigned slot is still marked Occupied, so a slot
         // freed by ClearDestinationData makes CurrentlyAt return false.
-        if (Master.PositionIndex >= 0 && (s.Positions.Length > Master.PositionIndex && s.Positions[Master.PositionIndex].Occupied))
+        if (Master.PositionIndex >= 0 && (site.Positions.Length > Master.PositionIndex && site.Positions[Master.PositionIndex].Occupied))
         {
-            positionSatisfies = Vector3.Distance(UnitObj.transform.position, s.Positions[Master.PositionIndex].ToVector3()) < 0.25f;
+            positionSatisfies = Vector3.Distance(UnitObj.transform.position, site.Positions[Master.PositionIndex].ToVector3()) < 0.25f;
         }
 
         return logicalSatisfies && positionSatisfies;
