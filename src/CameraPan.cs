@@ -174,31 +174,31 @@ public class CameraPan : MonoBehaviour
 
             if (GameLoop.Instance.SelectedEmployee != null || MoveToGoal)
             {
-                float tmpX, tmpZ;
+                float targetX, targetZ;
                 if (MoveToGoal)
                 {
-                    tmpX = CameraGoal.x;
-                    tmpZ = CameraGoal.z;
+                    targetX = CameraGoal.x;
+                    targetZ = CameraGoal.z;
                 }
                 else
                 {
-                    tmpX = GameLoop.Instance.SelectedEmployee.SpriteHandler.UnitObj.transform.position.x;
-                    tmpZ = GameLoop.Instance.SelectedEmployee.SpriteHandler.UnitObj.transform.position.z;
+                    targetX = GameLoop.Instance.SelectedEmployee.SpriteHandler.UnitObj.transform.position.x;
+                    targetZ = GameLoop.Instance.SelectedEmployee.SpriteHandler.UnitObj.transform.position.z;
                 }
-                Vector3 sEmployeeVector3 = new Vector3(tmpX, cameraY, tmpZ);
+                Vector3 followTarget = new Vector3(targetX, cameraY, targetZ);
                 // Eases toward the target at a rate of deltaTime times 2. Following stops within
                 // 0.5 units of a goal.
-                transform.position = Vector3.Lerp(transform.position, sEmployeeVector3, Time.deltaTime * 2);
+                transform.position = Vector3.Lerp(transform.position, followTarget, Time.deltaTime * 2);
 
-                if (Vector3.Distance(transform.position, sEmployeeVector3) < 0.5f)
+                if (Vector3.Distance(transform.position, followTarget) < 0.5f)
                     MoveToGoal = false;
             }
         }
 
         // The clamp runs even while paused, so the camera never stays outside the bounds.
-        Vector3 v3 = transform.position;
-        v3.x = Mathf.Clamp(v3.x, minX, maxX);
-        v3.z = Mathf.Clamp(v3.z, minY, maxY);
-        transform.position = v3;
+        Vector3 clampedPosition = transform.position;
+        clampedPosition.x = Mathf.Clamp(clampedPosition.x, minX, maxX);
+        clampedPosition.z = Mathf.Clamp(clampedPosition.z, minY, maxY);
+        transform.position = clampedPosition;
     }
 }
