@@ -30,12 +30,12 @@ public class LogBehaviour : MonoBehaviour
         if (emp != null)
         {
             Vector3 movementDir = emp.SpriteHandler.SpriteBehaviour.GetMovementDirection();
-            float firstDist = Vector3.Distance(emp.SpriteHandler.UnitObj.transform.position, transform.position);
-            Vector3 posPlus1 = emp.SpriteHandler.UnitObj.transform.position + movementDir / 4;
-            float posPlus1Dist = Vector3.Distance(posPlus1, transform.position);
+            float currentDist = Vector3.Distance(emp.SpriteHandler.UnitObj.transform.position, transform.position);
+            Vector3 aheadPosition = emp.SpriteHandler.UnitObj.transform.position + movementDir / 4;
+            float aheadDist = Vector3.Distance(aheadPosition, transform.position);
             // The worker is stopped only if a quarter step along its movement brings it closer to
             // the log, meaning it is walking toward it. Units walking away pass through.
-            if (posPlus1Dist < firstDist)
+            if (aheadDist < currentDist)
             {
                 emp.EventDataInt = LogIndex;
                 emp.Stuck = true;
@@ -46,7 +46,7 @@ public class LogBehaviour : MonoBehaviour
 
                 // Within 3 units, the agent is warped 2 units back along its movement and its
                 // original destination is restored, because Warp clears the path.
-                if (firstDist < 3f)
+                if (currentDist < 3f)
                 {
                     Vector3 destination = emp.SpriteHandler.NavMeshAgent.destination;
                     emp.SpriteHandler.NavMeshAgent.Warp(emp.SpriteHandler.UnitObj.transform.position - movementDir * 2f);
