@@ -208,42 +208,42 @@ public class ResultsLoader : MonoBehaviour
             switch (GameProgress.Instance.Data.LastFinishedLevel)
             {
                 case GameLevels.EducationalLevel1:
-                    Building.sprite = EducationalLevel1[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = EducationalLevel1[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 1";
                     lvlNr = 1;
                     break;
                 case GameLevels.EducationalLevel2:
-                    Building.sprite = EducationalLevel2[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = EducationalLevel2[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 2";
                     lvlNr = 2;
                     break;
                 case GameLevels.EducationalLevel3:
-                    Building.sprite = EducationalLevel3[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = EducationalLevel3[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 3";
                     lvlNr = 3;
                     break;
                 case GameLevels.Level4:
-                    Building.sprite = Level4[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = Level4[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 4";
                     lvlNr = 4;
                     break;
                 case GameLevels.Level5:
-                    Building.sprite = Level5[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = Level5[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 5";
                     lvlNr = 5;
                     break;
                 case GameLevels.Level6:
-                    Building.sprite = Level6[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = Level6[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 6";
                     lvlNr = 6;
                     break;
                 case GameLevels.Level7:
-                    Building.sprite = Level7[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = Level7[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 7";
                     lvlNr = 7;
                     break;
                 case GameLevels.Level8:
-                    Building.sprite = Level8[(int)(levelData.CurrentCompletion)];
+                    Building.sprite = Level8[levelData.CurrentCompletion];
                     levelNumber.text = ML.GetStringEx("level") + " 8";
                     lvlNr = 8;
                     break;
