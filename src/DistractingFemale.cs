@@ -25,8 +25,8 @@ public class DistractingFemale : Employee {
         SpriteHandler.WanderingAI.Threshold = 3f;
         // The second assignment overwrites this one, leaving NMARadius at Balance.NMARadius
         // divided by 1000.
-        SpriteHandler.SpriteBehaviour.NMARadius = (float)GameLoop.Instance.Balance.NMARadius/100.0f;
-        SpriteHandler.SpriteBehaviour.NMARadius = (float)GameLoop.Instance.Balance.NMARadius/1000.0f;
+        SpriteHandler.SpriteBehaviour.NMARadius = GameLoop.Instance.Balance.NMARadius/100.0f;
+        SpriteHandler.SpriteBehaviour.NMARadius = GameLoop.Instance.Balance.NMARadius/1000.0f;
         baseSpeed = SpriteHandler.NavMeshAgent.speed;
         WillPower = GameLoop.Instance.Balance.DistractingFemaleLifeSpan;
 
