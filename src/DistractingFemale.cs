@@ -13,7 +13,7 @@ public class DistractingFemale : Employee {
     private float baseSpeed;
     private UnityEngine.Events.UnityAction onOk;
     private bool end = false;
-    private Employee employee;
+    private Employee heldEmployee;
 
     private AudioSource distractingFemaleAudioSource;
 
@@ -60,19 +60,19 @@ public class DistractingFemale : Employee {
         // is distracted.
         if(SceneManager.GetActiveScene().buildIndex == 14)
         {
-            employee = GameLoop.Instance.Units[GameLoop.Instance.Units.Count - 1];
+            heldEmployee = GameLoop.Instance.Units[GameLoop.Instance.Units.Count - 1];
         }
         
     }
 
     public override void AI() {
 
-        if(employee != null && touchCount <= Iterations)
+        if(heldEmployee != null && touchCount <= Iterations)
         {
-            employee.ClearReservation();
-            employee.Distracted = true;
-            employee.SpriteHandler.NavMeshAgent.SetDestination(SpriteHandler.UnitObj.transform.position);
-            UnitStatusManager.DetermineSetAndShowStatusImage(employee);
+            heldEmployee.ClearReservation();
+            heldEmployee.Distracted = true;
+            heldEmployee.SpriteHandler.NavMeshAgent.SetDestination(SpriteHandler.UnitObj.transform.position);
+            UnitStatusManager.DetermineSetAndShowStatusImage(heldEmployee);
         }
 
         // touchCount 1 gives 3, touchCount 4 gives 6.
@@ -94,7 +94,7 @@ public class DistractingFemale : Employee {
             // In scene 14 a touch ends the visit at once, with no dialog.
             if(SceneManager.GetActiveScene().buildIndex == 14)
             {
-                employee = null;
+                heldEmployee = null;
                 DismissEveryone();
                 Leave();
             }
@@ -128,20 +128,20 @@ public class DistractingFemale : Employee {
             SpriteHandler.NavMeshAgent.destination = Destinations.Entrance.position;
             Task = Tasks.Leave;
 
-            if(employee != null)
+            if(heldEmployee != null)
             {
-                employee.SpriteHandler.NavMeshAgent.SetDestination(Destinations.Entrance.position);
+                heldEmployee.SpriteHandler.NavMeshAgent.SetDestination(Destinations.Entrance.position);
             }
 
         } else if(SpriteHandler.ReachedDestination()) {
 
-            if(employee != null)
+            if(heldEmployee != null)
             {
                 // When she holds an employee she finishes only after that employee is within 1
                 // unit of the exit, and the secretary message is then shown.
-                if (employee.SpriteHandler.ReachedDestinationThreshold(1))
+                if (heldEmployee.SpriteHandler.ReachedDestinationThreshold(1))
                 {
-                    employee.Task = Tasks.None;
+                    heldEmployee.Task = Tasks.None;
                     Task = Tasks.None;
 
                     GameLoop.Instance.InfoDialog.Show(GameLoop.Instance.ML.GetStringEx("Common_SECRETARY"), GameLoop.Instance.ML.GetStringEx("SL_Female_2"), GameLoop.Instance.ML.GetStringEx("Common_OK"), true, null);
@@ -177,7 +177,7 @@ public class DistractingFemale : Employee {
         int i = units.Count;
         while(i-- > 0) {
             // The held employee is left out so it keeps following her to the exit.
-            if(!(units[i] is DistractingFemale) && units[i].Task != Tasks.Leave && !units[i].Equals(employee)) {
+            if(!(units[i] is DistractingFemale) && units[i].Task != Tasks.Leave && !units[i].Equals(heldEmployee)) {
                 units[i].Distracted = false;
                 units[i].SpriteHandler.SetDestination(units[i].PreviousLogicalDestination);
                 UnitStatusManager.DetermineSetAndShowStatusImage(units[i]);
