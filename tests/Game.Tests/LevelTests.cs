@@ -1,4 +1,4 @@
-// The common level scene's jobs (issue 8), played through the player's scene code and commands.
+// The common level scene's jobs, played through the player's scene code and commands.
 using System;
 using System.Linq;
 using UnityEngine;

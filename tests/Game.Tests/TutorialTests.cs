@@ -1,4 +1,4 @@
-// The three tutorials (issue 9), followed through the player's commands as a player would: OK on
+// The three tutorials, followed through the player's commands as a player would: OK on
 // the secretary's dialogs, a tap on the penguin with the arrow, a click on the one open button.
 using System;
 using System.Linq;
