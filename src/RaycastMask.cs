@@ -34,7 +34,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
         _sprite = _image.sprite;
 
         // world position
-        RectTransform _r = (RectTransform)transform;
+        RectTransform rectTransform = (RectTransform)transform;
         Vector2 worldPoint, localPoint;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(
             (RectTransform)transform, sp, eventCamera, out localPoint
@@ -42,11 +42,11 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
         // Shifting by the pivot makes the coordinates start at the rect's lower-left corner,
         // running from 0 to the width and from 0 to the height.
         worldPoint = new Vector2(
-            localPoint.x + _r.pivot.x * _r.rect.width, 
-            localPoint.y + _r.pivot.y * _r.rect.height
+            localPoint.x + rectTransform.pivot.x * rectTransform.rect.width, 
+            localPoint.y + rectTransform.pivot.y * rectTransform.rect.height
         );
 
-        Rect _tr = _sprite.textureRect, _wr = _r.rect;
+        Rect textureRect = _sprite.textureRect, rect = rectTransform.rect;
         int posx = 0, posy = 0;
         switch (_image.type)
         {
@@ -54,25 +54,25 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
             case Image.Type.Simple:
                 // The point is scaled into the sprite's texture rect. For example, a 200-wide rect
                 // over a 100-wide sprite maps x=50 to texel 25, plus the rect's x.
-                posx = Mathf.FloorToInt(_tr.x + (_tr.width * worldPoint.x / _wr.width));
-                posy = Mathf.FloorToInt(_tr.y + (_tr.height * worldPoint.y / _wr.height));
+                posx = Mathf.FloorToInt(textureRect.x + (textureRect.width * worldPoint.x / rect.width));
+                posy = Mathf.FloorToInt(textureRect.y + (textureRect.height * worldPoint.y / rect.height));
                 break;
             case Image.Type.Sliced:
-                Vector4 _b = _sprite.border;
+                Vector4 border = _sprite.border;
                 // Sliced borders map one to one in pixels, while only the centre section is
                 // stretched between the borders.
-                if (worldPoint.x < _b.x)
-                    posx = Mathf.FloorToInt(_tr.x + worldPoint.x);
-                else if (worldPoint.x > _wr.width - _b.z)
-                    posx = Mathf.FloorToInt(_tr.x + _tr.width - (_wr.width - worldPoint.x));
+                if (worldPoint.x < border.x)
+                    posx = Mathf.FloorToInt(textureRect.x + worldPoint.x);
+                else if (worldPoint.x > rect.width - border.z)
+                    posx = Mathf.FloorToInt(textureRect.x + textureRect.width - (rect.width - worldPoint.x));
                 else
-                    posx = Mathf.FloorToInt(_tr.x + _b.x + (worldPoint.x - _b.x) / (_wr.width - _b.x - _b.z) * (_tr.width - _b.x - _b.z));
-                if (worldPoint.y < _b.y)
-                    posy = Mathf.FloorToInt(_tr.y + worldPoint.y);
-                else if (worldPoint.y > _wr.height - _b.w)
-                    posy = Mathf.FloorToInt(_tr.y + _tr.height - (_wr.height - worldPoint.y));
+                    posx = Mathf.FloorToInt(textureRect.x + border.x + (worldPoint.x - border.x) / (rect.width - border.x - border.z) * (textureRect.width - border.x - border.z));
+                if (worldPoint.y < border.y)
+                    posy = Mathf.FloorToInt(textureRect.y + worldPoint.y);
+                else if (worldPoint.y > rect.height - border.w)
+                    posy = Mathf.FloorToInt(textureRect.y + textureRect.height - (rect.height - worldPoint.y));
                 else
-                    posy = Mathf.FloorToInt(_tr.y + _b.y + (worldPoint.y - _b.y) / (_wr.height - _b.y - _b.w) * (_tr.height - _b.y - _b.w));
+                    posy = Mathf.FloorToInt(textureRect.y + border.y + (worldPoint.y - border.y) / (rect.height - border.y - border.w) * (textureRect.height - border.y - border.w));
                 break;
         }
 
@@ -80,9 +80,9 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
         // rejects hits from then on.
         try
         {
-            Color _c = _sprite.texture.GetPixel(posx, posy);
+            Color pixel = _sprite.texture.GetPixel(posx, posy);
             // Any non-zero alpha counts as a hit, so fully transparent pixels let clicks through.
-            return (_c.a > 0.0f);
+            return (pixel.a > 0.0f);
         }
 
         catch (UnityException)
