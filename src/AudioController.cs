@@ -60,11 +60,11 @@ public class AudioController : MonoBehaviour
     {
         // Expects exactly two AudioSources: the first plays music and the second plays effects.
         // Any other count only logs a warning and leaves the inspector fields as they are.
-        AudioSource[] temp = GetComponents<AudioSource>();
-        if (temp != null && temp.Length == 2)
+        AudioSource[] sources = GetComponents<AudioSource>();
+        if (sources != null && sources.Length == 2)
         {
-            MusicSource = temp[0];
-            SFXSource = temp[1];
+            MusicSource = sources[0];
+            SFXSource = sources[1];
             // Saved volumes default to full, 1.0, when no value has been stored yet.
             MusicSource.volume = PlayerPrefs.GetFloat(musicVolumeKey, 1.0f);
             SFXSource.volume = PlayerPrefs.GetFloat(sfxVolumeKey, 1.0f);
