@@ -40,10 +40,10 @@ public class CameraBoundariesTest : MonoBehaviour
         maxX = mapX / 2 - cameraX;
         minY = cameraSize - mapY / 2;
         maxY = mapY / 2 - cameraSize;
-        Vector3 v3 = transform.position;
-        v3.x = Mathf.Clamp(v3.x, minX, maxX);
-        v3.z = Mathf.Clamp(v3.z, minY, maxY);
-        transform.position = v3;
+        Vector3 position = transform.position;
+        position.x = Mathf.Clamp(position.x, minX, maxX);
+        position.z = Mathf.Clamp(position.z, minY, maxY);
+        transform.position = position;
         Debug.Log("minX " + minX + " | maxX " + maxX);
         Debug.Log("minY " + minY + " | maxY " + maxY);
     }
