@@ -1212,20 +1212,20 @@ public class IAPManager : MonoBehaviour, IStoreListener
     void TranslateUI()
     {
         ML = new MultiLang();
-        string Lng_Path;
+        string language;
         if (PlayerPrefs.HasKey("language"))
         {
-            Lng_Path = PlayerPrefs.GetString("language");
-            print(Lng_Path);
+            language = PlayerPrefs.GetString("language");
+            print(language);
         }
         else
         {
             PlayerPrefs.SetString("language", "English");
             PlayerPrefs.Save();
             print("Ошибка, в настройках нет строки language. Переключаю на английский.");
-            Lng_Path = "English";
+            language = "English";
         }
-        ML.SetLanguage(Lng_Path);
+        ML.SetLanguage(language);
 
         Encycloshop.text = ML.GetStringEx("Encycloshop");
         ShopDescriprion.text = ML.GetStringEx("Encycloshop_ShopDescription");
