@@ -51,8 +51,8 @@ public class Counter : MonoBehaviour {
 		// count.
 		int ticks = Mathf.RoundToInt(countTime/0.1f);//страховка от неправильной введённой информации (предотвращение JIT)
 		float TicksSum = 0;
-		for(int a=1;a<ticks+1;a++){
-			TicksSum+=a*a;//суммируем квадраты тиков
+		for(int tick=1;tick<ticks+1;tick++){
+			TicksSum+=tick*tick;//суммируем квадраты тиков
 		}
 		float fCurrent = start;
 		for(int i=ticks;i>0;i--){
@@ -65,9 +65,9 @@ public class Counter : MonoBehaviour {
 	}
 
 	private int getIntFromText(){
-		int a;
-		if(int.TryParse(tmpText.text, out a)){
-			return a;
+		int value;
+		if(int.TryParse(tmpText.text, out value)){
+			return value;
 		}else{
 			print("Counter was failed to convert to int this string>>"+tmpText.text+"<<");
 			// A failed parse starts counting from -42 rather than throwing.
