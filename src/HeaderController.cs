@@ -49,7 +49,7 @@ public class HeaderController : MonoBehaviour
         IceCubesText.text = (GameLoop.Instance.Storage.IceCubes / 100).ToString();
         UnitsText.text = GameLoop.Instance.CountGenericUnits().ToString();
         CastleText.text = (GameLoop.Instance.Castle.Prebuilt / 100).ToString() + "|" + (GameLoop.Instance.Castle.Capacity / 100).ToString();
-        float castlePercentage = (float)(GameLoop.Instance.Castle.Prebuilt) / (float)GameLoop.Instance.Castle.Capacity;
+        float castlePercentage = (float)(GameLoop.Instance.Castle.Prebuilt) / GameLoop.Instance.Castle.Capacity;
 
         CastleSlider.value = castlePercentage;
         // At 0% the fill is red-tinted (1.35, 0.35, 0.35), at 50% (0.85, 0.85, 0.35) and at 100%
