@@ -110,7 +110,7 @@ public class HeaderControllerEx : MonoBehaviour
 
     public float GetCastleDonePerc()
     {
-        return (float)(GameLoop.Instance.Castle.Prebuilt) / (float)(GameLoop.Instance.Balance.CastleCapacity);
+        return (float)(GameLoop.Instance.Castle.Prebuilt) / GameLoop.Instance.Balance.CastleCapacity;
     }
 
     public void UpdateStats()
