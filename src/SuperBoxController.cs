@@ -138,9 +138,8 @@ public class SuperBoxController : MonoBehaviour
             distanceList.Add(new DistancedEmployee(GameLoop.Instance.Units[i], Vector3.Distance(GameLoop.Instance.Units[i].SpriteHandler.UnitObj.transform.position, transform.position)));
         }
 
-        // Ascending sort then reverse gives the farthest employee first, assuming
-        // DistancedEmployee compares by distance; the sleep and fury effects use the first three
-        // of this list.
+        // CompareTo sorts farthest first, and Reverse turns this into nearest first; the sleep
+        // and fury effects use the first three of this list.
         distanceList.Sort();
         distanceList.Reverse();
 
