@@ -85,7 +85,7 @@ public class QuestUIFCController : MonoBehaviour
     /// <summary>
     /// Корутин для 1 шага 1 уровня
     /// </summary>
-    IEnumerator level1Step1Update()
+    IEnumerator showIntro()
     {
         // The intro dialogs are delayed so they appear after the scene has settled. The second one
         // follows two seconds after the first.
@@ -113,6 +113,6 @@ public class QuestUIFCController : MonoBehaviour
         // This polls once a second starting now. It is stopped from inside updateQuestInfo when
         // the quest is passed.
         InvokeRepeating("updateQuestInfo", 0.0f, 1.0f);
-        StartCoroutine(level1Step1Update());
+        StartCoroutine(showIntro());
     }
 }
