@@ -691,16 +691,17 @@ public class GameLoop : MonoBehaviour
         HeaderControllerEx.UpdateStats();
         
         Destroy(cookie);
+        // Destroy only takes effect at the end of the frame, so the collected cookie is untagged
+        // to drop it from the count at once, also when several are collected in one frame.
+        cookie.tag = "Untagged";
         
         GameObject[] leftCookies = GameObject.FindGameObjectsWithTag("Cookie");
 
         // Смерть уровня по сбору печенек
         if (leftCookies != null)
         {
-            // The collected cookie is destroyed with Destroy, which only takes effect at the end
-            // of the frame, so it is still counted; a count of 1 therefore means it was the last
-            // one.
-            if (leftCookies.Length == 1)
+            // A count of 0 means this was the last cookie.
+            if (leftCookies.Length == 0)
             {
                 SaveAndShowResults();
             }

@@ -251,6 +251,28 @@ public class LevelTests
     }
 
     [Fact]
+    public void CookiesCollectedInOneFrameStillEndTheLevel()
+    {
+        Session s = LevelPlay.Level(b => { b.Cooks = 1; b.MaxGameCycles = 3; b.CastleCapacity = 1000; b.CastlePrebuilt = 500; },
+            d => d.Cookies = 10);
+        GameObject[] cookies = { };
+        for (int i = 0; i < 60 && cookies.Length == 0; i++)
+        {
+            s.Run("wait 0.5");
+            cookies = GameObject.FindGameObjectsWithTag("Cookie");
+        }
+        // All cookies start together from one point, so they reach the counter in the same frame.
+        foreach (GameObject cookie in cookies)
+        {
+            cookie.transform.position = cookies[0].transform.position;
+            cookie.GetComponent<CookieController>().PrematureDeath();
+        }
+        s.Run("wait 10");
+        Assert.Equal((5, 5), (cookies.Length, SceneManager.GetActiveScene().buildIndex));
+        Assert.Equal(15, GameProgress.Instance.Data.Cookies);
+    }
+
+    [Fact]
     public void TheMapShowsTheNextLevelUnlockedAfterAWin()
     {
         Session s = LevelPlay.Level(b => b.GetComponent<GameLoop>().EndNowWith = LevelResult.Bronze);
